@@ -11,7 +11,7 @@ using System.Windows.Forms;
 using DRAROTRO.HumanResources.SS2020.Entities;
 using System;
 using DRAROTRO.HumanResources.SS2020.Helpers;
-using DRAROTRO.HumanResources.SS2020.Engine;
+using DRAROTRO.HumanResources.SS2020.Engines;
 using Microsoft.VisualBasic.CompilerServices;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;

@@ -1,5 +1,4 @@
 using DRAROTRO.HumanResources.SS2020.Entities;
-using DRAROTRO.HumanResources.SS2020.Exceptions;
 using RhpBE100;
 using System;
 using System.Collections.Generic;
@@ -68,8 +67,7 @@ namespace DRAROTRO.HumanResources.SS2020.Engines {
 
                 //Se ainda tem dias para nova falta:
                 if (NumDias > 0) {
-                    NumDias = Math.Max(NumDias, (int)DateAndTime.DateDiff("d", DataProlongadaIterador,
-                                            DataFinalNova, FirstDayOfWeek.Sunday, FirstWeekOfYear.Jan1) + 1);
+                    NumDias = Math.Max(NumDias, (DataFinalNova - DataProlongadaIterador).Days + 1);
 
                     DateTime DataFinalFalSelecionada = MotorLE.RecursosHumanos.AusenciasProFunc.CalculaDataFinalAusenciaNumeroDias(estabelecimento,
                                         DataProlongadaIterador, NumDias, (RhpBETipos.EnuTipoDiasFaltasAusencia)TipoAusencia.TipoDiasAusencia);

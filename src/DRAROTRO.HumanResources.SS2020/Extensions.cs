@@ -6,7 +6,7 @@ namespace DRAROTRO.HumanResources.SS2020
 {
     public static class Extensions
     {
-        public static bool InList<T>(T ValueToSearch, params T[] Values)
+        public static bool InList<T>(this T ValueToSearch, params T[] Values)
         {
             // Linq uses the IEnumerable<T>.Contains extension method. 
             return Values.Contains(ValueToSearch);
@@ -50,7 +50,7 @@ namespace DRAROTRO.HumanResources.SS2020
         /// </summary>
         /// <typeparam name="T">The type to return.</typeparam>
         /// <param name="value">The value to convert to type T.</param>
-        public static T EnumFromInt<T>(int value)
+        public static T EnumFromInt<T>(this int value)
         {
             return (T)Enum.ToObject(typeof(T), value);
         }
@@ -84,7 +84,7 @@ namespace DRAROTRO.HumanResources.SS2020
         /// <summary>
         /// Faz o cálculo da duração até ao dia 31 incluindo os dias 1 a 30, positivo.
         /// </summary>
-        public static int DaDuracaoPeriodo30(System.DateTime inicio, System.DateTime fim)
+        public static int DaDuracaoPeriodo30(this System.DateTime inicio, System.DateTime fim)
         {
             var Result = 0;
             for (DateTime d = inicio; d <= fim; d = d.AddDays(1))                        

@@ -8,9 +8,8 @@ using System.Text;
 
 namespace DRAROTRO.HumanResources.SS2020.Engines
 {
-    public abstract class EngineBase
+    public abstract partial class EngineBase
     {
-        public abstract DataTable GetData(string company, string query);
 
         private static string JoinSqlList(IEnumerable<string> values)
         {

@@ -177,7 +177,7 @@ namespace DRAROTRO.HumanResources.SS2020
                 res.AddRange(this.GetRows(row));
             }
 
-            return res;
+            return res.Distinct().ToList();
         }
 
         private List<ISelectable> GetRows(int rowHandle)

@@ -15,7 +15,7 @@ using System.IO;
 
 namespace DRAROTRO.HumanResources.SS2020.Engines
 {
-    public class EngineV10 : EngineBase
+    public partial class EngineV10 : EngineBase
     {
         public EngineV10()
         {

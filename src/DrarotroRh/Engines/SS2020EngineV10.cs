@@ -12,7 +12,7 @@ using static StdBE100.StdBETipos;
 
 namespace DRAROTRO.HumanResources.SS2020.Engines
 {
-    public class EngineV10 : EngineBase
+    public partial class EngineV10 : EngineBase
     {
         public override List<LinhaSS> GetLinhasSS(List<Company> companies, int ano, int mes, IEnumerable<string> ausencias, bool PPAAcertoFPA, ProgressChangedEventHandler progress, CancelEventArgs cancelArgs)
         {

@@ -209,7 +209,7 @@ namespace DRAROTRO.HumanResources.SS2020.Engines
 
                 while (!stdBeList.NoFim())
                 {
-                    var codigo = stdBeList.DaValor<string>(0) ?? "".ToUpper();
+                    var codigo = (stdBeList.DaValor<string>(0) ?? "").ToUpper();
 
                     var absence = result.FirstOrDefault(l => l.Codigo == codigo);
                     
@@ -217,7 +217,7 @@ namespace DRAROTRO.HumanResources.SS2020.Engines
                     {
                         absence = new ParCodigoDescricao
                         {
-                            Codigo = stdBeList.DaValor<string>(0),
+                            Codigo = codigo,
                             Descricao = stdBeList.DaValor<string>(1),
                             AssociatedCompanies = new List<Company>
                             {

@@ -1,6 +1,6 @@
 using Interop.StdBE100;
 using DRAROTRO.HumanResources.SS2020.Entities;
-using DRAROTRO.HumanResources.SS2020.Helpers.Enums;
+using static DRAROTRO.HumanResources.SS2020.Helpers.Enums;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

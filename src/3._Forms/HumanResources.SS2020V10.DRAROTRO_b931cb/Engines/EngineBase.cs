@@ -1,6 +1,6 @@
 using DRAROTRO.HumanResources.SS2020.Entities;
 using DRAROTRO.HumanResources.SS2020.Helpers;
-using DRAROTRO.HumanResources.SS2020.Helpers.Enums;
+using static DRAROTRO.HumanResources.SS2020.Helpers.Enums;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -113,7 +113,7 @@ namespace DRAROTRO.HumanResources.SS2020.Engines
                 case 2020: return (new[] { 635, 666.75, 650.88 })[(int)domicilioFiscal];
                 case 2021: return (new[] { 665, 698.25, 682 })[(int)domicilioFiscal];
                 case 2022: return (new[] { 705, 740.25, 723 })[(int)domicilioFiscal];
-                case 2023: return (new[] { 760, 798, 723 })[(int)domicilioFiscal];
+                case 2023: return (new[] { 760, 798, 785 })[(int)domicilioFiscal];
                 case 2024: return (new[] { 820, 861, 850 })[(int)domicilioFiscal];
                 default: throw new ArgumentOutOfRangeException("ano");
             }

@@ -14,9 +14,8 @@ using BasBE100;
 
 namespace DRAROTRO.HumanResources.SS2020.Engines
 {
-    public class EngineV10 : EngineBase
+    public partial class EngineV10 : EngineBase
     {
-        StdPlatBS Plataforma;
 
         private void RecalculaLinhaParcial(ErpBS100.ErpBS motor, Entities.Company company, Processamento linha, DateTime DataInicioAus, DateTime DataFimAus, Double Rmmg)
         {

@@ -12,7 +12,7 @@ namespace DRAROTRO.HumanResources.SS2020.Engines
         public override List<Processamento> GetProcessamentos(List<Company> companies, int Ano, int mes, IEnumerable<string> ausencias, bool propLimHorasCompleto, bool parciaisUsaRegraSS, bool usarRegrasCodTrab, bool fixFev28, out string avisos, ProgressChangedEventHandler progress, System.ComponentModel.CancelEventArgs cancelArgs)
 		{
             var codEmpresa = companies.FirstOrDefault().Codigo;
-            ErpBS100.ErpBS MotorLE = base.MotorLE(codEmpresa);
+            ErpBS100.ErpBS MotorLE = this.MotorLE(codEmpresa);
 			var redeTrabalho = new List<Processamento>();
 			Processamento rede = null;
 

@@ -306,7 +306,7 @@ WHERE M.Ano = {ano} AND M.Origem IN (11,7,21) AND M.MesFiscal = {mes} AND M.Ause
 						double rmmg3dias = (parciaisUsaRegraSS && (plAtual.RMMG > Convert.ToDouble(row["RetribuicaoNormal"]))) ? plAtual.RetribNormal : ((plAtual.RMMG / plAtual.DiasPeriodo) * plAtual.Duracao);
 						double minimoRmmg = rmmg3dias * 3;
 						plAtual.RetribMin = Math.Max(Math.Min(doisTercos, minimoRmmg), rmmg3dias);
-						plAtual.Notas = $"Retribuição normal dia/período = Soma remunerações período {Convert.ToDouble(row["RetribuicaoNormal"])} / {plAtual.DiasPeriodo:0.##} dias período x {plAtual.Duracao:0.##} dias ausência\n " +
+						plAtual.Notas += $"Retribuição normal dia/período = Soma remunerações período {Convert.ToDouble(row["RetribuicaoNormal"])} / {plAtual.DiasPeriodo:0.##} dias período x {plAtual.Duracao:0.##} dias ausência\n " +
 								$"Retribuição parcial/período = Retribuição normal período * {1 - plAtual.PercLayoff:P} trabalho\n" +
 								$"2/3 Remuneração normal no período = {doisTercos:0.##}\n" +
 								$"RMMG/período = {plAtual.RMMG:0.##} RMMG/{plAtual.DiasPeriodo:0.##} dias período x {plAtual.Duracao:0.##} dias\n";

@@ -120,12 +120,12 @@ AND M.Ano = {0} AND M.MesFiscal = {1}", year, month));
                                 if (linha.TemDesconto)
                                 {
                                     LinhaCadastroSegSocial.MoveValorParaTaxaReduzida(cadastroLinhas, mesMov, linha.Natureza, linha.PercEncargo, parameters.Taxa, linha.VencPropLayoff, linha.DiasPropLayoff, parameters.PPAPerAnteriores);
-                                    valorCalculado = (linha.ValorSujeito - linha.VencPropLayoff) * linha.PercEncargo / 100;
+                                    valorCalculado = (linha.ValorSujeito - linha.VencPropLayoff) * (double)linha.PercEncargo / 100;
                                 }
                                 else
                                 {
                                     LinhaCadastroSegSocial.MoveValorParaTaxaReduzida(cadastroLinhas, mesMov, linha.Natureza, linha.PercEncargo, parameters.Taxa, linha.ValorSujeito, 0, parameters.PPAPerAnteriores);
-                                    valorCalculado = linha.ValorSujeito * parameters.Taxa / 100;
+                                    valorCalculado = linha.ValorSujeito * (double)parameters.Taxa / 100;
                                 }
                                 query.AppendLine(string.Format(CultureInfo.InvariantCulture, @"UPDATE MovimentosFuncionarios SET ValorSegSocialEntPatronal = {0} WHERE NumProc = {1} AND IdLinha = {2};", valorCalculado, linha.NumProc, linha.IdLinha));
                             }

@@ -1,5 +1,5 @@
 using DRAROTRO.HumanResources.SS2020.Entities;
-using DRAROTRO.HumanResources.SS2020.Helpers.Enums;
+using static DRAROTRO.HumanResources.SS2020.Helpers.Enums;
 using System;
 using System.Windows.Forms;
 using Drarotro.Platform.Utils;

@@ -1,0 +1,9 @@
+namespace DRAROTRO.HumanResources.SS2020.Entities
+{
+    public class CreateMonthyChangesParameters
+    {
+        public ILinhaProcessamento Linha { get; set; }
+        public string Remuneracao { get; set; }
+        public bool UpdateExists { get; set; }
+    }
+}
