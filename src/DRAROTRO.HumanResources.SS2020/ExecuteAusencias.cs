@@ -35,7 +35,11 @@ namespace DRAROTRO.HumanResources.SS2020
             using (var pf = new ProgressForm((p, a) => tipos = _context.Engine.GetTiposAusencia(_context.SelectedCompanies, p, a)))
             {
                 if (pf.ShowDialog(this) != DialogResult.OK)
-                    throw pf.ex;
+                {
+                    //mostrado sem o lançar: em Mono, um erro lançado de OnShown fecharia a janela
+                    Application.OnThreadException(pf.ex);
+                    return;
+                }
             }
 
             cmbTipoAusencia.DataSource = tipos;

@@ -71,7 +71,8 @@ namespace ErpBS100
 
         public StdBELista Consulta(string sql) => new StdBELista(new DataTable());
 
-        public object DaValorUnico(string sql) => null;
+        // Sem linhas: uma contagem dá 0, qualquer outro valor não existe.
+        public object DaValorUnico(string sql) => sql.TrimStart().StartsWith("SELECT COUNT(", StringComparison.OrdinalIgnoreCase) ? (object)0 : null;
     }
 
     public class ErpContexto
