@@ -89,8 +89,8 @@ namespace DRAROTRO.HumanResources.SS2020
                             PermiteCriarComProcessamentosPeriodo = chkPermiteProcessamentos.Checked,
                             Layoff = chkLayoff.Checked,
                             PercentagemLayOff = nudPercentagemLayOff.Value / 100,
-                            LayoffTurnoProporcional = chkLayoffTurnoProporcional.Checked,
-                            LayoffAlimentacaoProporcional = chkLayoffAlimentacaoProporcional.Checked,
+                            LayoffTurnoProporcional = chkLayoff.Checked && chkLayoffTurnoProporcional.Checked,
+                            LayoffAlimentacaoProporcional = chkLayoff.Checked && chkLayoffAlimentacaoProporcional.Checked,
                             FixFev28 = chkFixFev28.Checked,
                             Window = this
                         });

@@ -149,6 +149,31 @@ namespace DRAROTRO.HumanResources.SS2020.Tests
         }
 
         [Fact]
+        public void RemoveEncargosSegSocialIncExtraCriaALinhaReduzidaAntesDeApagarAOrigem()
+        {
+            var motor = new MotorDeTeste
+            {
+                Dados = (c, q) => Tabela("Chave DataRemuneracao DiasTrabalho Natureza ValorRem TaxaEmpresa ValorContribEmpresa SinalDias TaxaFuncionario ValorIsentoSubsAlim",
+                    new object[] { 7, "202103", 30.0, "P", 1000.0, 23.75m, 237.5, "0", 11m, 0.0 })
+            };
+            var movimento = new LinhaProcIsentarIncExtra
+            {
+                Empresa = "E1", Funcionario = "F1", Remuneracao = "R1", NumProc = 5, IdLinha = 1, AnoRef = 2021, MesRef = 3, Natureza = "P", Valor = 1000, ValorSujeito = 1000,
+                Fracao = 1, DataInicial = new DateTime(2021, 3, 1), DataFinal = new DateTime(2021, 3, 31), PercEncargoAtual = 23.75m, PercEncargoReduz = 11.9m, NovoEncargoTotal = 119m
+            };
+
+            // Como o ExecuteIncExtra chama: o mês inteiro da linha P passa para a taxa reduzida e a linha de origem fica vazia.
+            motor.RemoveEncargosSegSocialIncExtra(new RemoveIsencoesIncExtraParameters { Movimentos = new[] { movimento }, Ano = 2021, Mes = 3, Percentagem = 50 }, Progresso, new CancelEventArgs());
+
+            var sql = motor.Gravados[0];
+            Assert.Contains("UPDATE MovimentosFuncionarios SET ValorSegSocialEntPatronal = 119 WHERE NumProc = 5 AND IdLinha = 1 AND CodMov = 'R1'", sql);
+            int insere = sql.IndexOf("INSERT INTO CadastroSegSocial"), apaga = sql.IndexOf("DELETE FROM CadastroSegSocial WHERE Chave = 7 AND MesMapa = '202103';");
+            Assert.True(insere >= 0 && apaga > insere, sql);
+            Assert.Contains("'202103', 'P', 11.9, 11, 1000, ", sql);
+            Assert.Equal(2, motor.Gravados.Count);
+        }
+
+        [Fact]
         public void GetLinhasIsentarIncExtraReduzAFracaoDoPeriodo()
         {
             const string colunas = "Funcionario CodMov Nome Inicio Fim Valor ValorSujeitoSegSocial PercentagemEmpresa ValorSegSocialEntPatronal NumProc IdLinha Natureza AnoReferencia MesFiscalReferencia TipoVenc Origem";

@@ -126,12 +126,13 @@ namespace DRAROTRO.HumanResources.SS2020.Tests
                 Assert.Equal(3, sql.Length);
                 Assert.StartsWith("UPDATE CadastroSegSocial SET DataRemuneracao = '202103', Natureza = 'P', TaxaEmpresa = 23.75, TaxaFuncionario = 11, ValorRem = 600, ", sql[0]);
                 Assert.Contains("SinalRem = '0', DiasTrabalho = 1, SinalDias = '-', ValorContribEmpresa = 600 * 23.75 / 100, ValorContribFuncionario = 600 * 11 / 100, Editado = 1 WHERE Chave = 7 AND MesMapa = '202103';", sql[0]);
-                Assert.Equal("DELETE FROM CadastroSegSocial WHERE Chave = 8 AND MesMapa = '202103';", sql[1]);
-                Assert.StartsWith("INSERT INTO CadastroSegSocial (SegSocial, ", sql[2]);
-                Assert.Contains(", Chave, MesMapa, ", sql[2]);
-                Assert.Contains("SELECT SegSocial, ", sql[2]);
-                Assert.Contains("'202103', 'P', 11.9, 11, 400, ", sql[2]);
-                Assert.EndsWith(", (SELECT MAX(Chave) + 1 FROM CadastroSegSocial), '202103', 0, 0, 0, 0, 0 FROM CadastroSegSocial WHERE Chave = 7;", sql[2]);
+                Assert.StartsWith("INSERT INTO CadastroSegSocial (SegSocial, ", sql[1]);
+                Assert.Contains(", Chave, MesMapa, ", sql[1]);
+                Assert.Contains("SELECT SegSocial, ", sql[1]);
+                Assert.Contains("'202103', 'P', 11.9, 11, 400, ", sql[1]);
+                Assert.EndsWith(", (SELECT MAX(Chave) + 1 FROM CadastroSegSocial), '202103', 0, 0, 0, 0, 0 FROM CadastroSegSocial WHERE Chave = 7;", sql[1]);
+                // As apagadas vão no fim, depois das novas que copiam delas.
+                Assert.Equal("DELETE FROM CadastroSegSocial WHERE Chave = 8 AND MesMapa = '202103';", sql[2]);
 
                 Assert.DoesNotContain("MAX(Chave)", LinhaCadastroSegSocial.GetListUpdate(linhas, "202103", true));
             }

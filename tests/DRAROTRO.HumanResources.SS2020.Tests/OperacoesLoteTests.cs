@@ -101,6 +101,11 @@ namespace DRAROTRO.HumanResources.SS2020.Tests
                 Controlo<DateTimePicker>(form, "dtFim").Value = new DateTime(2021, 3, 19);
                 Controlo<ComboBox>(form, "cmbEstado").SelectedIndex = 2;
                 Controlo<DateTimePicker>(form, "dtDataEstado").Value = new DateTime(2021, 3, 20);
+                // as opções proporcionais ficam marcadas, mas sem Lay-off não seguem com a ausência
+                Controlo<CheckBox>(form, "chkLayoff").Checked = true;
+                Controlo<CheckBox>(form, "chkLayoffTurnoProporcional").Checked = true;
+                Controlo<CheckBox>(form, "chkLayoffAlimentacaoProporcional").Checked = true;
+                Controlo<CheckBox>(form, "chkLayoff").Checked = false;
                 // mudar o tipo ou as datas limpa a lista: fica por último
                 typeof(ExecuteAusencias).GetField("dados", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, new BindingList<Employee>
                 {
@@ -117,6 +122,7 @@ namespace DRAROTRO.HumanResources.SS2020.Tests
             Assert.Equal(new DateTime(2021, 3, 19), ausencia.DataFinal);
             Assert.Equal(TipoEstadoAusencia.Terminada, ausencia.EstadoAusencia);
             Assert.Equal(new DateTime(2021, 3, 20), ausencia.DataTermino);
+            Assert.False(ausencia.SubTurnoProporcional || ausencia.SubAlimProporcional);
             Assert.Null(rh.AusenciasProFunc.Edita("F002", "LOTE", new DateTime(2021, 3, 8)));
         }
     }

@@ -104,14 +104,14 @@ namespace DRAROTRO.HumanResources.SS2020.Entities
         }
 
         /// <summary>
-        /// Instruções SQL que gravam as linhas alteradas, novas (copiando os restantes campos da linha que lhes deu origem) e apagadas.
+        /// Instruções SQL que gravam as linhas alteradas, novas (copiando os restantes campos da linha que lhes deu origem) e, por último, as apagadas.
         /// Na V10 a chave das linhas novas é gerada pela base de dados.
         /// </summary>
         public static string GetListUpdate(List<LinhaCadastroSegSocial> linhas, string mesMapa, bool isV10)
         {
             var sb = new StringBuilder();
 
-            foreach (var l in linhas)
+            foreach (var l in linhas.OrderBy(l => l.State == DataRowState.Deleted))
             {
                 double valor = l.ValorRem.Arredonda(2);
                 var campos = new[]
