@@ -3,10 +3,15 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using DRAROTRO.HumanResources.SS2020.Engines;
 using DRAROTRO.HumanResources.SS2020.Entities;
+using DRAROTRO.HumanResources.SS2020.Helpers;
+using RhpBE100;
+using StdBE100;
 using Xunit;
 
 namespace DRAROTRO.HumanResources.SS2020.Tests
@@ -18,8 +23,25 @@ namespace DRAROTRO.HumanResources.SS2020.Tests
         {
             public Func<string, string, DataTable> Dados;
             public readonly List<string> Gravados = new List<string>();
+            private bool ligado;
 
-            public override DataTable GetData(string company, string query) => Dados(company, query);
+            // Ligado ao stand-in do ERP como a página Installation deixa o motor (admin em DEFAULT); o GetData abre então a empresa, como o do EngineV10.
+            public static MotorDeTeste Ligado(Func<string, string, DataTable> dados)
+            {
+                ErpStandIn.Ativa();
+                var produto = ProductHelper.GetProducts().Single();
+                var motor = new MotorDeTeste { Dados = dados, ligado = true };
+                motor.Initialize(produto.LinhaProduto, "DEFAULT", produto.Versao);
+                motor.ValidateLogin("admin", "admin", false);
+                return motor;
+            }
+
+            public override DataTable GetData(string company, string query)
+            {
+                if (ligado)
+                    typeof(EngineV10).GetMethod("MotorLE", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(this, new object[] { company });
+                return Dados(company, query);
+            }
             public override void UpdateData(Company company, string query) => Gravados.Add(company.Codigo + ": " + query);
             public override int UpdateDataEx(Company company, string query) { Gravados.Add(company.Codigo + ": " + query); return 0; }
             public double Rmmg(int ano, int domicilioFiscal) => DaRmmg(ano, domicilioFiscal);
@@ -264,6 +286,101 @@ namespace DRAROTRO.HumanResources.SS2020.Tests
             var l = linhas.Single();
             Assert.Equal(("E1", 110.0, 230.0, 347.5, 2), (l.Empresa, l.Funcionario, l.TotalReduzido, l.TotalNormal, l.NumLinhasReduzidas));
             Assert.Contains("empresa E2: falhou", avisos);
+        }
+
+        // Um processamento guardado no stand-in, com uma linha de remuneração.
+        private static void GuardaProcessamento(int numProc, string remuneracao, params string[] camposUtil)
+        {
+            var linha = new RhpBEProcRemuneracao { IDLinha = 1, Remuneracao = remuneracao, AnoReferencia = 2021, PeriodoReferencia = 3, Valor = 1000, ValorIliquido = 1000 };
+            foreach (var campo in camposUtil)
+                typeof(StdBECampos).GetMethod("Adiciona", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(linha.CamposUtil, new object[] { campo, 0.0 });
+            var processamento = new RhpBEProcessamento { NumProc = numProc, Ano = 2021, NumPeriodoProcessado = 3 };
+            processamento.Remuneracoes.Add(linha);
+            EngineV10Tests.AbreEmpresa("EMPRESA1").RecursosHumanos.Processamento.Actualiza(processamento);
+        }
+
+        private static RhpBEProcRemuneracao LinhaGuardada(int numProc) =>
+            EngineV10Tests.AbreEmpresa("EMPRESA1").RecursosHumanos.Processamento.EditaProcessamento(numProc, true).Remuneracoes.Single();
+
+        [Fact]
+        public void AtualizaProcessamentoLayoffTotalGravaONovoValorEOsDias()
+        {
+            var motor = MotorDeTeste.Ligado((c, q) => new DataTable());
+            GuardaProcessamento(41, "LAY");
+            var linha = new Processamento { Empresa = "EMPRESA1", Funcionario = "F001", NumProc = 41, Remuneracao = "LAY", IdLinha = 1, AnoRef = 2021, PeriodoRef = 3, ValorAtual = 1000, NovoValor = 665, Duracao = 20, Selected = true };
+
+            // Como o ExecuteProc chama com "Aplicar limites": percentagem 0.
+            motor.AtualizaProcessamento(new List<Processamento> { linha }, true, 0, Progresso, new CancelEventArgs());
+
+            var gravada = LinhaGuardada(41);
+            Assert.Equal((665.0, 665.0, 20f, true), (gravada.Valor, gravada.ValorIliquido, gravada.Unidades, gravada.AlteradoVBA));
+        }
+
+        [Fact]
+        public void ApoioFamiliaCalculaACompensacaoEGravaOAdicional()
+        {
+            const string colunas = "Funcionario Nome Valor Dias NumProc DomicilioFiscal TxSS IdLinha AnoReferencia PeriodoReferencia RegimeParcial Situacao Tipo PertenceOrgaosSoc DiasProcessamentoFixo30 CodMov RetribuicaoNormal RetribuicaoNormalDez2020 HorasHorario HorasIRT";
+            var motor = MotorDeTeste.Ligado((c, q) => q.Contains("RetribuicaoNormalDez2020")
+                ? Tabela(colunas, new object[] { "F001", "N", 1000.0, 20.0, 42, 0, 23.75, 1, 2021, 3, 0, "A", 0, false, 30, "AF", 1000.0, 900.0, 40.0, 40.0 })
+                : new DataTable());
+            GuardaProcessamento(42, "AF", "CDU_ValorISSEPAF");
+
+            // Como o ExecuteProcAF2021: monoparental, sem acerto de fevereiro; depois atualiza com 50% de redução.
+            var linhas = motor.GetProcAF2021(new List<Company> { new Company { Codigo = "EMPRESA1" } }, 2021, 3, true, false, new[] { "AF" }, out var avisos, Progresso, new CancelEventArgs());
+
+            // 2/3 de 20 dias a 900/30 fica abaixo do mínimo (RMMG por dia); o adicional leva-o à retribuição de referência.
+            var l = linhas.Single();
+            Assert.Equal((OrigemLinha.ApoioFamilia, 443.33, 156.67, 600.0), (l.OrigemLinha, Math.Round(l.LimMin, 2), Math.Round(l.CompensacaoRetribAdicional, 2), l.NovoValor));
+
+            motor.AtualizaProcessamento(linhas, true, 50, Progresso, new CancelEventArgs());
+            var gravada = LinhaGuardada(42);
+            Assert.Equal((600.0, 20f), (gravada.Valor, gravada.Unidades));
+            Assert.Equal(156.67, (double)gravada.CamposUtil["CDU_ValorISSEPAF"].Valor, 2);
+        }
+
+        [Fact]
+        public void GerarDREscreveOFicheiroDaEmpresaNaPastaEscolhida()
+        {
+            var motor = MotorDeTeste.Ligado((c, q) => new DataTable());
+            EngineV10Tests.AbreEmpresa("EMPRESA1").RecursosHumanos.CadastroSegSocial.Actualiza(new RhpBECadastroSegSocial
+            {
+                EstadoRegisto = StdBETipos.EnumEstadoRegisto.erInserido, MesMapa = "202104", DataRemuneracao = "202104", Nome = "Ana", Natureza = "P", DiasTrabalho = 30, ValorRem = 1000, TaxaEmpresa = 23.75, TaxaFuncionario = 11
+            });
+            var pasta = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(pasta);
+
+            // Como o ExecuteGerarDR como abre ("Manter com redução" e "Repor apenas retoma" marcados), um ficheiro por empresa.
+            motor.GerarDR(new GerarDRParameters
+            {
+                Movimentos = new[] { new LinhaGerarDR { Company = new Company { Codigo = "EMPRESA1" }, Selected = true } }, Ano = 2021, Mes = 4, Commit = false, ReporApenasRetoma = true,
+                FileOptions = new DRFileParameters { SingleFile = false, Generate = true, FolderOrFileName = pasta }
+            }, Progresso, new CancelEventArgs(), out var avisos);
+
+            Assert.Equal(new[] { "Ana;202104;P;30;1000.00;23.75;11" }, File.ReadAllLines(Path.Combine(pasta, "50123456004.TXT")));
+            Assert.All(motor.Gravados, g => Assert.DoesNotMatch("MesMapa = '(?!202104)", g));
+            Directory.Delete(pasta, true);
+        }
+
+        [Fact]
+        public void OperacoesDaPaginaEscrevemEmCadaEmpresaNoPeriodoEscolhido()
+        {
+            var motor = new MotorDeTeste();
+            var empresas = new List<Company> { new Company { Codigo = "E1" }, new Company { Codigo = "E2" } };
+            // Preparar Declaração de Seguros, Agrupar na DRi e Acerto de Encargos para Contabilidade, como a página as chama.
+            var operacoes = new (Action, string)[]
+            {
+                (() => motor.LimpaNomeFuncionariosDRI(empresas, 2021, 3, Progresso, new CancelEventArgs()), "MesMapa = '202103'"),
+                (() => motor.AgrupaMovimentosDri(empresas, 2021, 3, true, Progresso, new CancelEventArgs()), "MesMapa = '202103'"),
+                (() => motor.FixEncargosCBL(empresas, 2021, 3, Progresso, new CancelEventArgs()), "AND M.Ano = 2021 AND M.MesFiscal = 3")
+            };
+
+            foreach (var (operacao, periodo) in operacoes)
+            {
+                motor.Gravados.Clear();
+                operacao();
+                Assert.Equal(new[] { "E1", "E2" }, motor.Gravados.Select(g => g.Split(':')[0]).Distinct());
+                Assert.All(motor.Gravados, g => { Assert.Contains(periodo, g); Assert.DoesNotMatch("MesMapa = '(?!202103)", g); });
+            }
         }
     }
 }

@@ -22,7 +22,7 @@ namespace DRAROTRO.HumanResources.SS2020.Tests
             return motor;
         }
 
-        private static ErpBS AbreEmpresa(string empresa)
+        internal static ErpBS AbreEmpresa(string empresa)
         {
             var motor = new ErpBS();
             motor.AbreEmpresaTrabalho(StdBETipos.EnumTipoPlataforma.tpProfissional, empresa, "admin", "admin", null, "DEFAULT", true);
@@ -106,6 +106,28 @@ namespace DRAROTRO.HumanResources.SS2020.Tests
                 Assert.Equal("A remuneração é inválida para utilização nas alterações mensais.", Assert.Throws<InvalidOperationException>(cria).Message);
             else
                 cria();
+        }
+
+        [Fact]
+        public void AtualizaSSGravaATaxaDaEntidadePatronalDaNovaContribuicao()
+        {
+            var context = ErpStandIn.Entra();
+            var registo = new RhpBECadastroSegSocial
+            {
+                EstadoRegisto = StdBETipos.EnumEstadoRegisto.erInserido, MesMapa = "202103", DataRemuneracao = "202103", Nome = "Rui", Natureza = "P",
+                DiasTrabalho = 30, ValorRem = 1000, TaxaEmpresa = 23.75, TaxaFuncionario = 11, ValorContribEmpresa = 237.5
+            };
+            AbreEmpresa("EMPRESA2").RecursosHumanos.CadastroSegSocial.Actualiza(registo);
+            var linha = new LinhaSS { Empresa = "EMPRESA2", Funcionario = "F010", Chave = registo.Chave, DataRem = "202103", Valor = 1000, Dias = 30, ContrEP = 237.5, ContrEPNovo = 119 };
+
+            // Com as opções do ExecuteSS como abre: taxa arredondada à décima, limite de 30 dias, dias na remuneração principal.
+            context.Engine.AtualizaSS(new UpdateSSParameters
+            {
+                Ano = 2021, Mes = 3, linhas = new[] { linha }, Ausencias = new[] { "LAY" }, AtualizaDiasRemuneracaoPrincipal = true, ArredondaTaxa = true, Limite30 = true, origem = OrigemLinha.LayOffTotal
+            }, (s, e) => { }, new System.ComponentModel.CancelEventArgs());
+
+            var gravado = AbreEmpresa("EMPRESA2").RecursosHumanos.CadastroSegSocial.Edita(registo.Chave);
+            Assert.Equal((11.9, 119.0, 1000.0, 30f, true), (gravado.TaxaEmpresa, gravado.ValorContribEmpresa, gravado.ValorRem, gravado.DiasTrabalho, gravado.Editado));
         }
 
         [Fact]
