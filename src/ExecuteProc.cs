@@ -185,6 +185,7 @@ namespace DRAROTRO.HumanResources.SS2020
         private void cmbPeriodo_SelectedIndexChanged(object sender, EventArgs e)
         {
             panel1.DataSource = null;
+            dados = null;
         }
 
 
@@ -201,17 +202,20 @@ namespace DRAROTRO.HumanResources.SS2020
             }
 
             panel1.DataSource = null;
+            dados = null;
 
         }
 
         private void chkPropIRTComp_CheckedChanged(object sender, EventArgs e)
         {
             panel1.DataSource = null;
+            dados = null;
         }
 
         private void chkLayOffCodTrab_CheckedChanged(object sender, EventArgs e)
         {
             panel1.DataSource = null;
+            dados = null;
 
         }
 

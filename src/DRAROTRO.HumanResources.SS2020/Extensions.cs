@@ -37,7 +37,7 @@ namespace DRAROTRO.HumanResources.SS2020
         /// <returns>Cadeia de carateres a passar na procedure.</returns>
         internal static string ToSql(this DateTime value)
         {
-            return value.ToString(@"MM/dd/yyyy");
+            return value.ToString(@"MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
         }
 
         internal static DateTime FirstDayOfMonth(this DateTime value)

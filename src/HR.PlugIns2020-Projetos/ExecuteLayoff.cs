@@ -151,6 +151,7 @@ namespace DRAROTRO.HumanResources.SS2020
         private void cmbPeriodo_SelectedIndexChanged(object sender, EventArgs e)
         {
             panel1.DataSource = null;
+            dados = null;
         }
 
         private void chkParciaisProp30_CheckedChanged(object sender, EventArgs e)
@@ -165,20 +166,24 @@ namespace DRAROTRO.HumanResources.SS2020
                 chkPropIRTComp.Enabled = true;
             }
             panel1.DataSource = null; // força novo calculo
+            dados = null;
         }
 
         private void chkPropIRTComp_CheckedChanged(object sender, EventArgs e)
         {
             panel1.DataSource = null; // força novo calculo
+            dados = null;
         }
 
         private void chkLayOffCodTrab_CheckedChanged(object sender, EventArgs e)
         {
             panel1.DataSource = null; // força novo calculo
+            dados = null;
         }
         private void chkFixFev28_CheckedChanged(object sender, EventArgs e)
         {
             panel1.DataSource = null; // força novo calculo
+            dados = null;
         }
 
         protected override void Dispose(bool disposing)

@@ -34,6 +34,12 @@ namespace DRAROTRO.HumanResources.SS2020.Tests
             Assert.Equal(20, Extensions.FixDuracaoFev(DBNull.Value, DBNull.Value, 20, out nota));
             Assert.Null(nota);
 
+            // As datas para as consultas levam sempre barras, também numa cultura que separa com pontos.
+            var cultura = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try { Assert.Equal("03/15/2021", new DateTime(2021, 3, 15).ToSql()); }
+            finally { Thread.CurrentThread.CurrentCulture = cultura; }
+
             // Índices das listas dos formulários: 0 é "Totalidade", que o motor trata como Manter.
             Assert.Equal(TipoOperacaoIsentar.Manter, 0.EnumFromInt<TipoOperacaoIsentar>());
             Assert.Equal(TipoOperacaoIsentar.Totalidade, 0.EnumFromInt<TipoOperacaoIsentar>());
@@ -59,6 +65,8 @@ namespace DRAROTRO.HumanResources.SS2020.Tests
 
             Assert.Equal("E1", new LinhaGerarDR { Company = new Company { Codigo = "E1" } }.Empresa);
             Assert.True(new LinhaSS { Chave = 5 }.ComDRI);
+            // A linha partida pelo período anterior leva os valores isentos da original.
+            Assert.Equal(15, new LinhaSS { ValorIsEP = 10, ValorIsEPAF = 5 }.Clone().ValorISEPTotal);
 
             // A compensação adicional da retoma vai para o campo do Apoio à Retoma (OrigemLinha TrabNormal).
             ILinhaProcessamento retoma = new LinhaProcApoioRetoma { Duracao = 15, NovoValor = 10.005 };

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data.SqlClient;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using DRAROTRO.HumanResources.SS2020.CheckComboBox;
@@ -98,6 +100,46 @@ namespace DRAROTRO.HumanResources.SS2020.Tests
                 Application.DoEvents();
                 Assert.True(f.Visible);
                 f.Close();
+            }
+        }
+
+        // Mudar uma opção do cálculo depois de carregar esquece as linhas já calculadas: o botão de atualizar não aplica as da opção anterior.
+        [Theory]
+        [InlineData(typeof(ExecuteProc), "chkPropIRTComp")]
+        [InlineData(typeof(ExecuteLayoff), "chkLayOffCodTrab")]
+        [InlineData(typeof(ExecuteApoioRetoma), "chkParciaisProp30")]
+        [InlineData(typeof(ExecuteAcertosAus), "cmbCenario")]
+        [InlineData(typeof(ExecuteIsentaSS), "cmbIsencao")]
+        public void Mudar_a_opcao_depois_de_carregar_esquece_as_linhas(Type tipo, string opcao)
+        {
+            using (var f = (Form)Activator.CreateInstance(tipo, ErpStandIn.Entra()))
+            {
+                var dados = tipo.GetField("dados", BindingFlags.NonPublic | BindingFlags.Instance);
+                dados.SetValue(f, Activator.CreateInstance(typeof(List<>).MakeGenericType(dados.FieldType.GetGenericArguments())));
+                var controlo = f.Controls.Find(opcao, true).Single();
+                if (controlo is CheckBox chk)
+                    chk.Checked = !chk.Checked;
+                else
+                    ((ComboBox)controlo).SelectedIndex = 1;
+                Assert.Null(dados.GetValue(f));
+            }
+        }
+
+        // A isenção proporcional nos subsídios também precisa das ausências de lay-off: sem elas não chega a consultar.
+        [Fact]
+        public void ExecuteIsentaSS_nos_subsidios_pede_a_ausencia()
+        {
+            using (var f = new ExecuteIsentaSS(ErpStandIn.Entra()))
+            using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) => Application.OpenForms.OfType<FormMostraNotas>().ToList().ForEach(n => n.Close());
+                timer.Start();
+                var remuneracoes = (CheckedComboBox)f.Controls.Find("cmbRemuneracoes", true).Single();
+                remuneracoes.Items.Add(new ParCodigoDescricao { Codigo = "R01" });
+                remuneracoes.SetItemChecked(0, true);
+                ((ComboBox)f.Controls.Find("cmbIsencao", true).Single()).SelectedIndex = 2;
+                var ex = Assert.Throws<TargetInvocationException>(() => typeof(ExecuteIsentaSS).GetMethod("btnActualiza_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, new object[] { null, EventArgs.Empty }));
+                Assert.Equal("Não foi selecionada a ausência.", ex.InnerException.Message);
             }
         }
 

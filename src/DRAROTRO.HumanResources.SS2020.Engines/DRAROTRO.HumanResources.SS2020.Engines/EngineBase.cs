@@ -276,7 +276,7 @@ WHERE M.CalculoDiferidoActivo = 0 AND M.Ano = @Ano AND M.MesFiscal = @Mes AND FL
             query += @"
 UPDATE C SET
 	C.ValorRem					= A.ValorRem,
-	C.ValorRemTxt				= CASE WHEN A.ValorRem < 0 THEN '-' ELSE '' END + REPLACE(STR(A.ValorRem * 100, 9, 0),' ','0'),
+	C.ValorRemTxt				= CASE WHEN A.ValorRem < 0 THEN '-' ELSE '' END + REPLACE(STR(ABS(A.ValorRem) * 100, 9, 0),' ','0'),
 	C.ValorContribFuncionario	= A.ValorContribFuncionario,
 	C.ValorContribEmpresa		= A.ValorContribEmpresa,
 	C.NumDiasIsento				= A.NumDiasIsento,

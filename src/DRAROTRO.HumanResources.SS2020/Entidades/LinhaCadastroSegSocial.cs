@@ -121,7 +121,7 @@ namespace DRAROTRO.HumanResources.SS2020.Entities
                     new[] { "TaxaEmpresa", l.Taxa.ToString(CultureInfo.InvariantCulture) },
                     new[] { "TaxaFuncionario", l.TaxaFuncionario.ToString(CultureInfo.InvariantCulture) },
                     new[] { "ValorRem", valor.ToString(CultureInfo.InvariantCulture) },
-                    new[] { "ValorRemTxt", string.Format(CultureInfo.InvariantCulture, "CASE WHEN {0} < 0 THEN '-' ELSE '' END + REPLACE(STR({0} * 100, 9, 0),' ','0')", valor) },
+                    new[] { "ValorRemTxt", string.Format(CultureInfo.InvariantCulture, "CASE WHEN {0} < 0 THEN '-' ELSE '' END + REPLACE(STR(ABS({0}) * 100, 9, 0),' ','0')", valor) },
                     new[] { "SinalRem", valor < 0 ? "'-'" : "'0'" },
                     new[] { "DiasTrabalho", Math.Min(30, Math.Abs(l.DiasTrabalho)).ToString(CultureInfo.InvariantCulture) },
                     new[] { "SinalDias", l.DiasTrabalho < 0 ? "'-'" : "'0'" },

@@ -121,6 +121,8 @@ namespace DRAROTRO.HumanResources.SS2020.Entities
                 Nome = this.Nome,
                 Taxa = this.Taxa,
                 Valor = this.Valor,
+                ValorIsEP = this.ValorIsEP,
+                ValorIsEPAF = this.ValorIsEPAF,
                 _novoValor = this._novoValor,
                 _selecionado = this._selecionado,
                 PropertyChanged = this.PropertyChanged

@@ -39,7 +39,7 @@ namespace DRAROTRO.HumanResources.SS2020.Helpers
           return RegistryHelper.DrarotroInstanceKey(versao,
                                                       linha,
                                                       string.Empty)
-                                    .GetSubKeyNames()
+                                    ?.GetSubKeyNames()
                                     .Where(s => !s.ToUpper().Contains("SETUP"))
                                     .ToList();
 

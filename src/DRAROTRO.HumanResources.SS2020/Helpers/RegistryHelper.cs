@@ -12,7 +12,7 @@ namespace DRAROTRO.HumanResources.SS2020.Helpers
   {
     public static T GetValue<T>(string registryKeyPath, string value, T defaultValue = default(T))
     {
-        return (T)Registry.GetValue(registryKeyPath, value, defaultValue);
+        return (T)(Registry.GetValue(registryKeyPath, value, defaultValue) ?? defaultValue);
     }
 
     public static RegistryKey DrarotroBaseKey()
@@ -49,7 +49,7 @@ namespace DRAROTRO.HumanResources.SS2020.Helpers
                                                     Enums.LinhaProdutos linha = Enums.LinhaProdutos.lpProfissional,
                                                     string instancia = "DEFAULT")
     {
-        return DrarotroKey(ErpVersion, linha).OpenSubKey(string.Format(@"{0}\", instancia));
+        return DrarotroKey(ErpVersion, linha)?.OpenSubKey(string.Format(@"{0}\", instancia));
     }
 
     public static string GetEngineInstallPath(int erpVersion, Enums.LinhaProdutos linha = Enums.LinhaProdutos.lpProfissional, string instancia = "DEFAULT")
@@ -58,9 +58,9 @@ namespace DRAROTRO.HumanResources.SS2020.Helpers
             return Path.Combine(Environment.GetFolderPath(Environment.Is64BitOperatingSystem ? Environment.SpecialFolder.CommonProgramFilesX86 : Environment.SpecialFolder.CommonProgramFiles), "DRAROTRO", "SG900");
         }
         else {
-            var _key = DrarotroInstanceKey(erpVersion, linha, instancia).OpenSubKey("ADM"); // sempre procura a ADM
-            var _install = _key.GetValue("PERCURSOAPL");
-            return _install.ToString();
+            var _key = DrarotroInstanceKey(erpVersion, linha, instancia)?.OpenSubKey("ADM"); // sempre procura a ADM
+            var _install = _key?.GetValue("PERCURSOAPL");
+            return _install?.ToString();
         }
     }
 

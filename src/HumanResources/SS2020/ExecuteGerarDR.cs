@@ -120,6 +120,7 @@ namespace DRAROTRO.HumanResources.SS2020
         private void cmbPeriodo_SelectedIndexChanged(object sender, EventArgs e)
         {
             ((XtraGrid)panel1).DataSource = null;
+            this.dados = null;
         }
 
         private void button1_Click(object sender, EventArgs e)

@@ -232,6 +232,7 @@ namespace DRAROTRO.HumanResources.SS2020
         private void cmbPeriodo_SelectedIndexChanged(object sender, EventArgs e)
         {
             panel1.DataSource = null;
+            dados = null;
         }
 
         private void chkParciaisProp30_CheckedChanged(object sender, EventArgs e)
@@ -246,11 +247,14 @@ namespace DRAROTRO.HumanResources.SS2020
                 this.chkPropIRTComp.Enabled = true;
                
             }
+            this.panel1.DataSource = null;
+            this.dados = null;
         }
 
         private void chkPropIRTComp_CheckedChanged(object sender, EventArgs e)
         {
-
+            this.panel1.DataSource = null;
+            this.dados = null;
         }
 
         private void chkFixFev28_CheckedChanged(object sender, EventArgs e)

@@ -268,6 +268,7 @@ namespace DRAROTRO.HumanResources.SS2020
         private void cmbPeriodo_SelectedIndexChanged(object sender, EventArgs e)
         {
             panel1.DataSource = null;
+            dados = null;
         }
 
         private void checkBoxComDif_CheckedChanged(object sender, EventArgs e)
@@ -299,6 +300,7 @@ namespace DRAROTRO.HumanResources.SS2020
         private void cmbCenario_SelectedIndexChanged(object sender, EventArgs e)
         {
             panel1.ResetGrid();
+            dados = null;
         }
 
         private void chkParciaisProp30_CheckedChanged(object sender, EventArgs e)

@@ -420,9 +420,9 @@ namespace DRAROTRO.HumanResources.SS2020
 			if (cmbIsencao.SelectedIndex == -1)
 				throw new Exception("Selecione a operação.");
 			
-			if (cmbIsencao.SelectedIndex == 1 && cmbAusencias.CheckedItems.Count == 0)
+			if (cmbIsencao.SelectedIndex >= 1 && cmbAusencias.CheckedItems.Count == 0)
 				throw new Exception("Não foi selecionada a ausência.");
-            if (chkFiltrar.Checked && cmbFiltroAusencias.CheckedItems.Count == 0)
+            if (chkFiltrar.Enabled && chkFiltrar.Checked && cmbFiltroAusencias.CheckedItems.Count == 0)
                 throw new Exception("Deve indicar as ausências para filtro.");
 
             var operacao = cmbIsencao.SelectedIndex.EnumFromInt<TipoOperacaoIsentar>();
@@ -437,7 +437,7 @@ namespace DRAROTRO.HumanResources.SS2020
                     Ausencias = (from k in cmbAusencias.CheckedItems.OfType<DRAROTRO.HumanResources.SS2020.Entities.ParCodigoDescricao>() select k.Codigo).ToList(),
                     AgruparSubsidios = chkAgrupaSubsidios.Checked,
                     Operacao = operacao,
-                    FiltrarAusencias = chkFiltrar.Checked,
+                    FiltrarAusencias = chkFiltrar.Enabled && chkFiltrar.Checked,
                     FiltroAusencas = (from k in cmbFiltroAusencias.CheckedItems.OfType<DRAROTRO.HumanResources.SS2020.Entities.ParCodigoDescricao>() select k.Codigo).ToList(),
                     MostrarApenasComValorSujeito = chkMostraApenasComValorSujeito.Checked,
                     PPAPerAnteriores = chkPPAAcertosDRI.Enabled && chkPPAAcertosDRI.Checked
@@ -482,7 +482,7 @@ namespace DRAROTRO.HumanResources.SS2020
 
 		private void btnAtualizaProcessamento_Click(object sender, EventArgs e)
 		{
-			if (cmbIsencao.SelectedIndex == 1 && cmbAusencias.CheckedItems.Count == 0)
+			if (cmbIsencao.SelectedIndex >= 1 && cmbAusencias.CheckedItems.Count == 0)
 				throw new Exception("Selecione ausências para determinar o valor proporcional.");
 			var regsSelecionados = dados == null ? null : dados.Where(l => l.Selected).ToList();
 			if (dados == null || !regsSelecionados.Any())
@@ -546,6 +546,7 @@ namespace DRAROTRO.HumanResources.SS2020
             chkPPAAcertosDRI.Enabled = cmbIsencao.SelectedIndex < 2;
 
             grelha.ResetGrid();
+            dados = null;
 
 			if (cmbIsencao.SelectedIndex == 2)
                 FormMostraNotas.MostraNotas(this, System.Windows.Forms.MessageBoxIcon.Warning, "Aviso", "Esta isenção só pode ser executada no período em que em que a ausência por layoff efetivamente ocorreu, não sendo possível executar posteriormente.\r\n\r\nDeverá assegurar-se de que estão registadas todas as ausências para o período selecionado antes da execução.");
