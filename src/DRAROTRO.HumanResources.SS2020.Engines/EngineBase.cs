@@ -289,6 +289,7 @@ ORDER BY M.Funcionario, M.AnoReferencia, M.PeriodoReferencia
                             if (info.Item4 > 30)
                             {
                                 item.Duracao = item.Duracao - (info.Item4 - 30);
+                                info = new Tuple<string, int, int, double>(info.Item1, info.Item2, info.Item3, 30);
                             }
                         }
 

@@ -49,7 +49,7 @@ FROM MovimentosFuncionarios M
 				(
 					SELECT SegSocial, PercEmpresa, PercFuncionario, ROWNO = ROW_NUMBER() OVER (PARTITION BY SegSocial ORDER BY DataAplicacao DESC)
 					FROM SegSocialDescontos 
-					WHERE DataAplicacao <= CONVERT(DATETIME, CAST(2021 * 10000 + 3 * 100 + 1 AS NVARCHAR(8)), 112)
+					WHERE DataAplicacao <= CONVERT(DATETIME, CAST({1} * 10000 + {2} * 100 + 1 AS NVARCHAR(8)), 112)
 				) SSTX ON SSTX.ROWNO = 1 AND M.SegSocial = SSTX.SegSocial
 WHERE M.TipoTabela = 1 AND M.TipoVenc IN (2, 3)
 AND M.Ano = {1} AND M.MesFiscal = {2}
@@ -280,6 +280,7 @@ SELECT * FROM #TMPIS WHERE CodMov IN ('{{0}}') ";
                             throw new OperationCanceledException();
                     }
                 }
+                catch (OperationCanceledException) { throw; }
                 catch (Exception ex)
                 {
                     avisosSb.AppendLine($"Ocorreu um erro ao ler os dados para a empresa {company.Codigo}: {ex.Message}.");

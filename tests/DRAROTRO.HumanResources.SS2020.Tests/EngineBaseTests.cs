@@ -196,6 +196,30 @@ namespace DRAROTRO.HumanResources.SS2020.Tests
         }
 
         [Fact]
+        public void CancelarNaPrimeiraEmpresaChegaAQuemChama()
+        {
+            var motor = new MotorDeTeste { Dados = (c, q) => Tabela(ColunasIsentar, Movimento("F1", 500, true, 600, 10)) };
+            var empresas = new List<Company> { new Company { Codigo = "E1" }, new Company { Codigo = "E2" } };
+            var cancelado = new CancelEventArgs { Cancel = true };
+
+            // Com o cancelamento pedido, cada operação pára na primeira empresa e lança o cancelamento, que o ProgressForm e o Program esperam.
+            Assert.Throws<OperationCanceledException>(() => motor.GetLinhasIsentar(new GetLinhasIsentarParameters
+            {
+                Companies = empresas, Ano = 2021, Mes = 3, Remuneracoes = new[] { "R1" }, Ausencias = new[] { "LAY" }, Operacao = TipoOperacaoIsentar.Proporcional
+            }, out var avisos, Progresso, cancelado));
+
+            motor.Dados = (c, q) => new DataTable();
+            var movimentos = empresas.Select(e => new LinhaProcIsentar { Empresa = e.Codigo, Funcionario = "F1", NumProc = 5, IdLinha = 1, AnoRef = 2021, MesRef = 3, Natureza = "P" }).ToArray();
+            Assert.Throws<OperationCanceledException>(() => motor.RemoveEncargosSegSocial(new UpdateIsencoesParameters { Movimentos = movimentos, Ano = 2021, Mes = 3, DataDRI = new DateTime(2021, 3, 1) }, Progresso, cancelado));
+            Assert.Equal(new[] { "E1" }, motor.Gravados.Select(g => g.Split(':')[0]).Distinct());
+
+            motor.Gravados.Clear();
+            var incExtra = empresas.Select(e => new LinhaProcIsentarIncExtra { Empresa = e.Codigo, Funcionario = "F1", Remuneracao = "R1", NumProc = 5, IdLinha = 1, AnoRef = 2021, MesRef = 3, Natureza = "P", Valor = 1000, ValorSujeito = 1000, Fracao = 1, DataInicial = new DateTime(2021, 3, 1), DataFinal = new DateTime(2021, 3, 31) }).ToArray();
+            Assert.Throws<OperationCanceledException>(() => motor.RemoveEncargosSegSocialIncExtra(new RemoveIsencoesIncExtraParameters { Movimentos = incExtra, Ano = 2021, Mes = 3 }, Progresso, cancelado));
+            Assert.Equal(new[] { "E1" }, motor.Gravados.Select(g => g.Split(':')[0]).Distinct());
+        }
+
+        [Fact]
         public void GetLinhasIsentarIncExtraReduzAFracaoDoPeriodo()
         {
             const string colunas = "Funcionario CodMov Nome Inicio Fim Valor ValorSujeitoSegSocial PercentagemEmpresa ValorSegSocialEntPatronal NumProc IdLinha Natureza AnoReferencia MesFiscalReferencia TipoVenc Origem";
@@ -336,6 +360,19 @@ namespace DRAROTRO.HumanResources.SS2020.Tests
             var gravada = LinhaGuardada(42);
             Assert.Equal((600.0, 20f), (gravada.Valor, gravada.Unidades));
             Assert.Equal(156.67, (double)gravada.CamposUtil["CDU_ValorISSEPAF"].Valor, 2);
+        }
+
+        [Fact]
+        public void ApoioFamiliaParcialNaoPassaDe30DiasNoPeriodo()
+        {
+            const string colunas = "Funcionario Nome Valor Dias NumProc DomicilioFiscal TxSS IdLinha AnoReferencia PeriodoReferencia RegimeParcial Situacao Tipo PertenceOrgaosSoc DiasProcessamentoFixo30 CodMov RetribuicaoNormal RetribuicaoNormalDez2020 HorasHorario HorasIRT FaltaInicial FaltaFinal DataAusIniEfetiva DataAusFimEfetiva";
+            Func<int, object[]> linha = id => new object[] { "F1", "N", 500.0, 20.0, 5, 0, 23.75, id, 2021, 3, 1, "A", 0, false, 30, "AF", 1000.0, 900.0, 20.0, 40.0,
+                new DateTime(2021, 3, 2), new DateTime(2021, 3, 21), new DateTime(2021, 3, 1), new DateTime(2021, 3, 31) };
+            var motor = new MotorDeTeste { Dados = (c, q) => Tabela(colunas, linha(1), linha(2), linha(3)) };
+
+            // Três linhas parciais de 20 dias do mesmo funcionário e período: o que passa de 30 dias tira-se uma só vez.
+            var linhas = motor.GetProcAF2021(Empresas, 2021, 3, false, false, new[] { "AF" }, out var avisos, Progresso, new CancelEventArgs());
+            Assert.Equal(new[] { (20.0, 443.33), (10.0, 221.67), (0.0, 0.0) }, linhas.Select(l => (l.Duracao, Math.Round(l.NovoValor, 2))));
         }
 
         [Fact]

@@ -195,6 +195,7 @@ WHERE M.CalculoDiferidoActivo = 0 AND M.Ano = @Ano AND M.MesFiscal = @Mes AND FL
                     }
 
                 }
+                catch (OperationCanceledException) { throw; }
                 catch (Exception ex)
                 {
                     sbAvisos.AppendLine(string.Format("Ocorreu um erro ao ler os dados para a empresa {0}: {1}.", company.Codigo, ex.Message));
@@ -435,6 +436,7 @@ GROUP By TaxaEmpresa, TaxaNormal, TaxaFuncionario
                         throw new OperationCanceledException();
                     }
                 }
+                catch (OperationCanceledException) { throw; }
                 catch (Exception ex)
                 {
                     sbAvisos.AppendLine(string.Format("Ocorreu um erro ao ler os dados para a empresa {0}: {1}.", company.Codigo, ex.Message));

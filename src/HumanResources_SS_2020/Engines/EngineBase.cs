@@ -12,11 +12,11 @@ namespace DRAROTRO.HumanResources.SS2020.Engines
     {
         public virtual void RemoveEncargosSegSocialIncExtra(Entities.RemoveIsencoesIncExtraParameters parameters, System.ComponentModel.ProgressChangedEventHandler progress, System.ComponentModel.CancelEventArgs cancelArgs)
         {
-            var total = 100 / parameters.Movimentos.Count();
+            var total = 100.0 / parameters.Movimentos.Count();
             var errosGeral = new StringBuilder();
             var nErros = 0;
             var estado = 0.00;
-            double toAdd = 100 / parameters.Movimentos.Count();
+            double toAdd = 100.0 / parameters.Movimentos.Count();
             var mesMapa = $"{parameters.Ano:0000}{parameters.Mes:00}";
             var dateHelper = new DateTime(parameters.Ano, parameters.Mes, 1);
             var mesMapaAnterior = dateHelper.AddMonths(-1).ToString("yyyyMM");
@@ -208,7 +208,7 @@ AND M.Ano = {0} AND M.Mesfiscal = {1} AND M.Funcionario = '{2}'"; //NÃO ALTERAR
                             sb.AppendLine(query);
 
                             UpdateData(empresa, sb.ToString());
-                            estado += toAdd;
+                            estado += toAdd * grupoFuncionario.Count();
                             if (progress != null) progress.Invoke(this, new System.ComponentModel.ProgressChangedEventArgs((int)estado, empresa.Codigo));
 
                             if (cancelArgs != null && cancelArgs.Cancel)
@@ -216,6 +216,7 @@ AND M.Ano = {0} AND M.Mesfiscal = {1} AND M.Funcionario = '{2}'"; //NÃO ALTERAR
                                 throw new OperationCanceledException();
                             }
                         }
+                        catch (OperationCanceledException) { throw; }
                         catch (Exception ex)
                         {
                             Trace.TraceError($"Erro ao remover encargos na empresa {empresa.Codigo} para o funcionário {grupoFuncionario.Key}: {ex.Message}");
@@ -223,10 +224,11 @@ AND M.Ano = {0} AND M.Mesfiscal = {1} AND M.Funcionario = '{2}'"; //NÃO ALTERAR
                         }
                     }
 
-                    FixEncargosCBL(new List<Entities.Company> { empresa }, parameters.Ano, parameters.Mes, progress, cancelArgs);
+                    FixEncargosCBL(new List<Entities.Company> { empresa }, parameters.Ano, parameters.Mes, null, cancelArgs);
 
                     Trace.TraceInformation($"{empresa.Codigo} - UpdateEncargosSS");
                 }
+                catch (OperationCanceledException) { throw; }
                 catch (Exception ex)
                 {
                     errosGeral.AppendLine($"{empresa.Codigo} - Erro ao efetuar correção: {ex.Message}.");

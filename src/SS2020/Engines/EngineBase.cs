@@ -102,7 +102,7 @@ WHERE CS.TaxaEmpresa < T.TaxaReduzida AND Nome LIKE '¶%'";
                     UpdateData(linhaDr.Company, string.Format(updateMovimentosTaxaContribEmpresa, parameters.Ano, parameters.Mes));
                     UpdateData(linhaDr.Company, string.Format(updateMovimentosTaxaContribEmpresaRetoma, parameters.Ano, parameters.Mes));
                     this.LimpaNomeFuncionariosDRI(linhaDr.Company, parameters.Ano, parameters.Mes);
-                    this.UpdateData(linhaDr.Company, string.Format(@"UPDATE CSS SET CSS.Nome = SUBSTRING(F.Nome, 0, 50) FROM CadastroSegSocial CSS INNER JOIN Funcionarios F ON CSS.Funcionario = F.Codigo WHERE CSS.MesMapa = '{0:0000}{1:00}'", parameters.Ano, parameters.Mes));
+                    this.UpdateData(linhaDr.Company, string.Format(@"UPDATE CSS SET CSS.Nome = SUBSTRING(F.Nome, 1, 50) FROM CadastroSegSocial CSS INNER JOIN Funcionarios F ON CSS.Funcionario = F.Codigo WHERE CSS.MesMapa = '{0:0000}{1:00}'", parameters.Ano, parameters.Mes));
                     AgrupaMovimentosDri(linhaDr.Company, parameters.Ano, parameters.Mes, true, null);
                     Fix30Dias(linhaDr.Company, parameters.Ano, parameters.Mes);
                     var avisosEmpresa = string.Empty;
@@ -176,7 +176,7 @@ WHERE CS.TaxaEmpresa < T.TaxaReduzida AND Nome LIKE '¶%'";
         /// <param name="mes">Mês da declaração</param>        
         public virtual void LimpaNomeFuncionariosDRI(Company company, int ano, int mes)
         {
-            this.UpdateData(company, string.Format(@"UPDATE CSS SET CSS.Nome = SUBSTRING(F.Nome, 0, 50) FROM CadastroSegSocial CSS INNER JOIN Funcionarios F ON CSS.Funcionario = F.Codigo WHERE CSS.MesMapa = '{0:0000}{1:00}'", ano, mes));
+            this.UpdateData(company, string.Format(@"UPDATE CSS SET CSS.Nome = SUBSTRING(F.Nome, 1, 50) FROM CadastroSegSocial CSS INNER JOIN Funcionarios F ON CSS.Funcionario = F.Codigo WHERE CSS.MesMapa = '{0:0000}{1:00}'", ano, mes));
         }
 
 
@@ -202,7 +202,7 @@ INNER JOIN (
 		SELECT Funcionario, DataRemuneracao, Chave, DiasTrabalho
 				, RowNo = ROW_NUMBER() OVER (PARTITION BY Funcionario, DataRemuneracao ORDER BY Funcionario, DataRemuneracao, DiasTrabalho DESC)
 		FROM	CadastroSegSocial 
-		WHERE	MesMapa = '{0:0000}{1:00}'
+		WHERE	MesMapa = '{0:0000}{1:00}' AND Natureza = 'P'
 	) x WHERE RowNo = 1 ) Keys ON CSS.Funcionario = Keys.Funcionario AND CSS.DataRemuneracao = Keys.DataRemuneracao AND CSS.Chave = Keys.Chave
 WHERE CSS.MesMapa = '{0:0000}{1:00}' ", ano, mes));
         }

@@ -19,7 +19,7 @@ namespace DRAROTRO.HumanResources.SS2020.Engines
         {
             string rhpProcessados = @"SELECT DISTINCT R.Remuneracao, R.Descricao FROM Remuneracoes R INNER JOIN MovimentosFuncionarios M ON R.Remuneracao = M.CodMov WHERE M.TipoTabela = 1 AND M.Ano = {0} AND M.MesFiscal = {1}ORDER BY R.Remuneracao";
 
-            var currentCompany = companies.FirstOrDefault().Codigo;
+            var currentCompany = companies.FirstOrDefault()?.Codigo;
             var remuneracoes = new List<ParCodigoDescricao>();
 
             int counter = 0;

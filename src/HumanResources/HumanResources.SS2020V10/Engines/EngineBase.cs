@@ -15,7 +15,7 @@ namespace DRAROTRO.HumanResources.SS2020.Engines
             Fraction frac = null;
             string result = string.Empty;
             StringBuilder sbAvisos = new StringBuilder();
-            string firstCompany = parameters.Companies.FirstOrDefault().Codigo;
+            string firstCompany = parameters.Companies.FirstOrDefault()?.Codigo;
             List<LinhaProcApoioRetoma> result2 = new List<LinhaProcApoioRetoma>();
             LinhaProcApoioRetoma linha = null;
 
@@ -387,7 +387,7 @@ DECLARE @NProc INT;         SET @NProc = {NumProc};
 DECLARE @Aus NVARCHAR(20);  SET @Aus = '{ausencia?.Replace("'", "''")}'
 
 DECLARE @Data DATETIME;     SET @Data = CONVERT(datetime, ('01-' + CAST(@Mes AS varchar) + '-' + CAST(@Ano AS varchar)), 105)
-DECLARE @Horario NVARCHAR(6); SET @Horario = (SELECT TOP 1 FH.HORARIO FROM {company.DBName}..FuncHorarios FH WHERE FH.Funcionario = @Func AND FH.DataInicio <= @Data ORDER BY FH.DataInicio DESC)
+DECLARE @Horario NVARCHAR(6); SET @Horario = ISNULL((SELECT TOP 1 FH.HORARIO FROM {company.DBName}..FuncHorarios FH WHERE FH.Funcionario = @Func AND FH.DataInicio <= @Data ORDER BY FH.DataInicio DESC), (SELECT TOP 1 FH.HORARIO FROM {company.DBName}..FuncHorarios FH WHERE FH.Funcionario = @Func ORDER BY FH.DataInicio))
 
 DECLARE @HorasDIA FLOAT;
 DECLARE @Horas FLOAT;       SET @Horas = 0;

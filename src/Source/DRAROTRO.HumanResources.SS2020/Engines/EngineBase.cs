@@ -345,7 +345,7 @@ WHERE M.Ano = {ano} AND M.Origem IN (11,7,21) AND M.MesFiscal = {mes} AND M.Ause
 							}
 						}
 
-						if (propLimHorasCompleto)
+						if (propLimHorasCompleto && horasIRT > 0)
 						{
 
 							plAtual.PercHorario = Math.Min(1, horasHorario / horasIRT);

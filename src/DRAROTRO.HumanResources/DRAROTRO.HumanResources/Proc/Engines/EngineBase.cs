@@ -17,7 +17,7 @@ namespace DRAROTRO.HumanResources.SS2020.Engines
             StringBuilder sbErrors = new StringBuilder();
             int errors = 0;
 
-            double baseProgress = 100 / companies.Count;
+            double baseProgress = 100.0 / companies.Count;
             double progressIndex = 0;
 
             foreach (var company in companies)
@@ -82,7 +82,7 @@ AND M.Ano = {0} AND M.MesFiscal = {1}", year, month));
             var errorsBuilder = new StringBuilder();
             int companyErrors = 0;
 
-            var baseProgress = 100 / parameters.Movimentos.Count();
+            var baseProgress = 100.0 / parameters.Movimentos.Count();
             double progressIndex = 0;
 
             var mesCBL = string.Format("{0:0000}{1:00}", parameters.DataDRI.Year, parameters.DataDRI.Month);
@@ -185,7 +185,7 @@ AND M.Ano = {0} AND M.Mesfiscal = {1} AND M.Funcionario = '{2}'";
                                 this.AgrupaMovimentosDri(company, parameters.Ano, parameters.Mes, false, funcLinhas.Key);
                             }
 
-                            progressIndex += baseProgress;
+                            progressIndex += baseProgress * funcLinhas.Count();
 
                             if (progress != null)
                             {
@@ -197,6 +197,7 @@ AND M.Ano = {0} AND M.Mesfiscal = {1} AND M.Funcionario = '{2}'";
                                 throw new OperationCanceledException();
                             }
                         }
+                        catch (OperationCanceledException) { throw; }
                         catch (Exception ex)
                         {
                             Trace.TraceError(string.Format("Erro ao remover encargos na empresa {0} para o funcionário {1}: {2}", company.Codigo, funcLinhas.Key, ex.Message));
@@ -204,10 +205,11 @@ AND M.Ano = {0} AND M.Mesfiscal = {1} AND M.Funcionario = '{2}'";
                         }
                     }
 
-                    this.FixEncargosCBL(new List<Company> { company }, parameters.Ano, parameters.Mes, progress, cancelArgs);
+                    this.FixEncargosCBL(new List<Company> { company }, parameters.Ano, parameters.Mes, null, cancelArgs);
 
                     Trace.TraceInformation(string.Format("{0} - UpdateEncargosSS", company.Codigo));
                 }
+                catch (OperationCanceledException) { throw; }
                 catch (Exception ex)
                 {
                     errorsBuilder.AppendLine(string.Format("{0} - Erro ao efetuar correção: {1}.", company.Codigo, ex.Message));
