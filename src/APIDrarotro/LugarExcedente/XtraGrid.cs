@@ -243,17 +243,19 @@ namespace DRAROTRO.HumanResources.SS2020
 
         public void ExportExcel()
         {
-            SaveFileDialog saveFile = new SaveFileDialog();
-            saveFile.Title = "Indique o nome do ficheiro";
-            saveFile.Filter = "Ficheiros Excel|*.xlsx|Ficheiros Excel|*.xls";
-            saveFile.FilterIndex = 0;
-
-            if (saveFile.ShowDialog(this) == DialogResult.OK)
+            using (SaveFileDialog saveFile = new SaveFileDialog())
             {
-                if (saveFile.FilterIndex == 2)
-                    this.gridControl1.ExportToXls(saveFile.FileName);
-                else
-                    this.gridControl1.ExportToXlsx(saveFile.FileName);
+                saveFile.Title = "Indique o nome do ficheiro";
+                saveFile.Filter = "Ficheiros Excel|*.xlsx|Ficheiros Excel|*.xls";
+                saveFile.FilterIndex = 0;
+
+                if (saveFile.ShowDialog(this) == DialogResult.OK)
+                {
+                    if (saveFile.FilterIndex == 2)
+                        this.gridControl1.ExportToXls(saveFile.FileName);
+                    else
+                        this.gridControl1.ExportToXlsx(saveFile.FileName);
+                }
             }
         }
 
