@@ -67,7 +67,7 @@ namespace DRAROTRO.HumanResources.SS2020.Engines {
 
                 //Se ainda tem dias para nova falta:
                 if (NumDias > 0) {
-                    NumDias = Math.Max(NumDias, (DataFinalNova - DataProlongadaIterador).Days + 1);
+                    NumDias = Math.Min(NumDias, (DataFinalNova - DataProlongadaIterador).Days + 1);
 
                     DateTime DataFinalFalSelecionada = MotorLE.RecursosHumanos.AusenciasProFunc.CalculaDataFinalAusenciaNumeroDias(estabelecimento,
                                         DataProlongadaIterador, NumDias, (RhpBETipos.EnuTipoDiasFaltasAusencia)TipoAusencia.TipoDiasAusencia);
@@ -116,7 +116,7 @@ namespace DRAROTRO.HumanResources.SS2020.Engines {
                                     $"BETWEEN PD.DataInicio AND PD.DataFim ");
 
                                 if (!dataFixa30Lst.NoFim() && Convert.ToInt32(dataFixa30Lst.Valor(0)) > 30)
-                                    break;
+                                    continue;
 
                                 StdBELista temporFimMesLst = MotorLE.Consulta($"SELECT COUNT(*) FROM CadastroFaltas WHERE Funcionario = '{EscapaSql(AusenciaProFunc.Funcionario)}' " +
                                     $"And Origem = 11 And Falta = '{EscapaSql(faltaSelecionada.Falta)}' " +
@@ -130,7 +130,7 @@ namespace DRAROTRO.HumanResources.SS2020.Engines {
                     }
 
                     DataProlongadaIterador = DataFinalFalSelecionada.AddDays(1);
-                    if (DataProlongadaIterador >= DataFinalNova)
+                    if (DataProlongadaIterador > DataFinalNova)
                         break;
                 }
             }
@@ -266,7 +266,7 @@ namespace DRAROTRO.HumanResources.SS2020.Engines {
         public override int UpdateDataEx(Company company, string query) {
             ErpBS MotorLE = this.MotorLE(company.Codigo);
 
-            System.Data.Common.DbCommand command = MotorLE.DSO.BDAPL.CreateCommand();
+            using System.Data.Common.DbCommand command = MotorLE.DSO.BDAPL.CreateCommand();
             DbConnectionHelper.ResetCommandTimeOut(command);
             command.CommandText = query;
             TransactionManager.SetCommandTransaction(command);

@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Linq;
+using System.Reflection;
 using DRAROTRO.HumanResources.SS2020.Engines;
 using DRAROTRO.HumanResources.SS2020.Entities;
 using DRAROTRO.HumanResources.SS2020.Helpers;
@@ -108,8 +110,10 @@ namespace DRAROTRO.HumanResources.SS2020.Tests
                 cria();
         }
 
-        [Fact]
-        public void AtualizaSSGravaATaxaDaEntidadePatronalDaNovaContribuicao()
+        [Theory]
+        [InlineData(0, 119, 11.9, 119.0, 1000.0)]
+        [InlineData(1000, 0, 0.0, 0.0, 0.0)]
+        public void AtualizaSSGravaATaxaDaEntidadePatronalDaNovaContribuicao(double isento, double contrEPNovo, double taxa, double contribuicao, double valorRem)
         {
             var context = ErpStandIn.Entra();
             var registo = new RhpBECadastroSegSocial
@@ -118,7 +122,7 @@ namespace DRAROTRO.HumanResources.SS2020.Tests
                 DiasTrabalho = 30, ValorRem = 1000, TaxaEmpresa = 23.75, TaxaFuncionario = 11, ValorContribEmpresa = 237.5
             };
             AbreEmpresa("EMPRESA2").RecursosHumanos.CadastroSegSocial.Actualiza(registo);
-            var linha = new LinhaSS { Empresa = "EMPRESA2", Funcionario = "F010", Chave = registo.Chave, DataRem = "202103", Valor = 1000, Dias = 30, ContrEP = 237.5, ContrEPNovo = 119 };
+            var linha = new LinhaSS { Empresa = "EMPRESA2", Funcionario = "F010", Chave = registo.Chave, DataRem = "202103", Valor = 1000, Dias = 30, ContrEP = 237.5, ContrEPNovo = contrEPNovo, ValorIsEP = isento };
 
             // Com as opções do ExecuteSS como abre: taxa arredondada à décima, limite de 30 dias, dias na remuneração principal.
             context.Engine.AtualizaSS(new UpdateSSParameters
@@ -127,7 +131,23 @@ namespace DRAROTRO.HumanResources.SS2020.Tests
             }, (s, e) => { }, new System.ComponentModel.CancelEventArgs());
 
             var gravado = AbreEmpresa("EMPRESA2").RecursosHumanos.CadastroSegSocial.Edita(registo.Chave);
-            Assert.Equal((11.9, 119.0, 1000.0, 30f, true), (gravado.TaxaEmpresa, gravado.ValorContribEmpresa, gravado.ValorRem, gravado.DiasTrabalho, gravado.Editado));
+            Assert.Equal((taxa, contribuicao, valorRem, 30f, true), (gravado.TaxaEmpresa, gravado.ValorContribEmpresa, gravado.ValorRem, gravado.DiasTrabalho, gravado.Editado));
+        }
+
+        [Fact]
+        public void InsereFaltasAusenciaProlongadaDaACadaFaltaOsSeusDias()
+        {
+            ErpStandIn.Ativa();
+            var erp = AbreEmpresa("EMPRESA1");
+            var faltas = new RhpBEAusenciaProFaltas { new RhpBEAusenciaProFalta { Falta = "FA", NumeroDias = 5 }, new RhpBEAusenciaProFalta { Falta = "FB", NumeroDias = 30 } };
+            var ausencia = new RhpBEAusenciaProFunc { Funcionario = "F020", DataInicial = new DateTime(2021, 3, 1), DataFinal = new DateTime(2021, 3, 31) };
+            typeof(EngineV10).GetMethod("InsereFaltasAusenciaProlongada", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new EngineV10(), new object[] {
+                erp, ausencia, faltas, new RhpBEAusenciaProlongada { TipoAusencia = RhpBETipos.EnuTipoAusenciaProlongada.Doenca }, "", default(DateTime), false, 1m, false, false });
+
+            // Dias úteis de março de 2021: os 5 da primeira falta e os restantes 18 da segunda.
+            var dados = typeof(ErpBS).GetField("dados", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(erp);
+            var cadastro = (IDictionary)dados.GetType().GetMethod("Tabela", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dados, new object[] { "CadastroFaltas" });
+            Assert.Equal(new[] { 5, 18 }, new[] { "FA", "FB" }.Select(f => cadastro.Keys.Cast<string>().Count(k => k.StartsWith("F020|" + f + "|"))));
         }
 
         [Fact]

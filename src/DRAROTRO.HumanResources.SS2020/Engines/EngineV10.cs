@@ -52,7 +52,7 @@ namespace DRAROTRO.HumanResources.SS2020.Engines
             else if (!String.IsNullOrWhiteSpace(requestedAssembly.CultureName))
             {
                 // If it's a resource package, check in the appropriate subfolder
-                assemblyFilename = Path.Combine(ErpInstallPath, requestedAssembly.CultureInfo?.Parent?.Name ?? requestedAssembly.CultureInfo.Name, requestedAssembly.Name + ".dll");
+                assemblyFilename = Path.Combine(ErpInstallPath, String.IsNullOrEmpty(requestedAssembly.CultureInfo?.Parent?.Name) ? requestedAssembly.CultureInfo.Name : requestedAssembly.CultureInfo.Parent.Name, requestedAssembly.Name + ".dll");
                 if (File.Exists(assemblyFilename))
                 {
                     return Assembly.LoadFrom(assemblyFilename);
@@ -273,8 +273,9 @@ ORDER BY L.Lista, LC.Cliente", company.DBName.Replace("]", "]]")));
                                 consulta.Seguinte();
                             }
                         }
-                        catch
+                        catch (Exception ex)
                         {
+                            Trace.TraceError("Erro ao ler listas de clientes da empresa " + empresa.Codigo + ": " + ex.Message);
                         }
                     }
 

@@ -32,7 +32,7 @@ M.Funcionario, F.Nome, NISS = F.NumBeneficiario, Valor = M.ValorSujeitoSegSocial
 , M.ValorSegSocialEntPatronal, ValorContribEmpresa = CAST(0 AS FLOAT), ChaveZero = 0, M.AnoReferencia , M.MesFiscalReferencia , M.NumProc, M.IdLinha
 , ROW = ROW_NUMBER() OVER (PARTITION BY 0  ORDER BY M.Funcionario, M.NumProc, M.IdLinha)
 , Natureza = CASE WHEN CalculoDiferidoActivo = 0 AND 0 = {4} AND (M.AnoReferencia * 100 + M.MesFiscalReferencia) < (M.Ano * 100 + M.MesFiscal) THEN '6' ELSE 'P' END
-, PerDesf = CASE WHEN M.CalculoDiferidoActivo = 1 AND MONTH(PD.DataInicio) < M.MesFiscal THEN 1 ELSE 0 END
+, PerDesf = CASE WHEN M.CalculoDiferidoActivo = 1 AND (YEAR(PD.DataInicio) * 100 + MONTH(PD.DataInicio)) < (M.Ano * 100 + M.MesFiscal) THEN 1 ELSE 0 END
 , PerIni = PD.DataInicio, FaltaIni = X.Ini, Perc = ISNULL(X.Perc, 1.0)
 , CDU_ValorISSEP = IsNull(CDU_ValorISSEP,0), CDU_ValorISSEPAF = IsNull(CDU_ValorISSEPAF,0)
 
@@ -94,9 +94,9 @@ FROM #TMP T
 	  
 SET NOCOUNT OFF;
 SELECT * FROM #TMP", company.DBName, ano, mes, string.Join("','", ausencias.Select(a => (a ?? string.Empty).Replace("'", "''"))), (PPAAcertoFPA ? 1 : 0));
-                System.Data.Common.DbCommand cmd = MotorLE.DSO.BDAPL.CreateCommand();
+                using System.Data.Common.DbCommand cmd = MotorLE.DSO.BDAPL.CreateCommand();
                 cmd.CommandText = sql;
-                System.Data.Common.DbDataReader reader = cmd.ExecuteReader();
+                using System.Data.Common.DbDataReader reader = cmd.ExecuteReader();
 
                 while (reader.Read())
                 {
@@ -137,7 +137,7 @@ SELECT * FROM #TMP", company.DBName, ano, mes, string.Join("','", ausencias.Sele
                                 if (linha.Dias < Dias)
                                     Dias = linha.Dias;
                             }
-                            linha.DiasPeriodoAnterior = Dias;
+                            linha.DiasPeriodoAnterior = Math.Min(Dias, linha.Dias);
                         }
                     }
 
@@ -190,7 +190,7 @@ SELECT * FROM #TMP", company.DBName, ano, mes, string.Join("','", ausencias.Sele
                             //Só processa linhas com chave diferente de 0
                             if (linha.Chave > 0)
                             {
-                                double TaxaEmp = linha.Valor != 0 ? Math.Round((linha.ContrEPNovo / (linha.Valor - linha.ValorIsEP - linha.ValorIsEPAF)) * 100, 3) : 0;
+                                double TaxaEmp = (linha.Valor - linha.ValorIsEP - linha.ValorIsEPAF) != 0 ? Math.Round((linha.ContrEPNovo / (linha.Valor - linha.ValorIsEP - linha.ValorIsEPAF)) * 100, 3) : 0;
                                 if (parameters.ArredondaTaxa)
                                     TaxaEmp = Math.Round(TaxaEmp, 1, MidpointRounding.AwayFromZero);
                                 else

@@ -283,6 +283,8 @@ linha.NumProc);
                     catch (Exception ex)
                     {
                         motor.DesfazTransaccao();
+                        if (ex is OperationCanceledException)
+                            throw;
                         Trace.TraceError(string.Format("{0} - Erro ao processar no funcionário {1}: {2}", empresa.Key, proc.FirstOrDefault().Funcionario, ex.Message));
                         sb.AppendLine(string.Format("{0} - Erro ao processar no funcionário {1}: {2}", empresa.Key, proc.FirstOrDefault().Funcionario, ex.Message));
                         errosProc++;

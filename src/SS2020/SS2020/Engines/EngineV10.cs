@@ -33,10 +33,10 @@ namespace DRAROTRO.HumanResources.SS2020.Engines
 , S.Situacao, S.Tipo, F.PertenceOrgaosSoc
 , M.DataInicial, M.DataFinal, FaltaInicial = X.Ini, FaltaFinal = X.Fim, P.DiasProcessamentoFixo30
 , M.Ausencia
-, Vencimento = (SELECT SUM(M1.ValorIliquido)
+, Vencimento = ISNULL((SELECT SUM(M1.ValorIliquido)
               FROM	{company.DBName}..MovimentosFuncionarios M1
 		           INNER JOIN {company.DBName}..ComplementosBaixaRem C ON M1.CodMov = C.Remuneracao AND C.Ausencia = M.Ausencia
-              WHERE	M1.TipoVenc = 1 AND M1.TipoTabela = 1 AND M1.CalculoDiferido = 0 AND M1.Ano = M1.AnoReferencia AND M1.MesFiscal = M1.MesFiscalReferencia AND M1.NumProc = M.NumProc)
+              WHERE	M1.TipoVenc = 1 AND M1.TipoTabela = 1 AND M1.CalculoDiferido = 0 AND M1.Ano = M1.AnoReferencia AND M1.MesFiscal = M1.MesFiscalReferencia AND M1.NumProc = M.NumProc), 0.0)
 , DataAusIniEfetiva = (SELECT DataInicial FROM {company.DBName}..FuncComplementosBaixa WHERE Funcionario = M.Funcionario AND Ausencia = M.Ausencia AND CAST(FLOOR(CAST(M.DataInicial AS FLOAT)) AS DATETIME) BETWEEN CAST(FLOOR(CAST(DataInicial AS FLOAT)) AS DATETIME) and CAST(FLOOR(CAST(DataFinal AS FLOAT)) AS DATETIME))
 , DataAusFimEfetiva = (SELECT DataFinal FROM {company.DBName}..FuncComplementosBaixa WHERE Funcionario = M.Funcionario AND Ausencia = M.Ausencia AND CAST(FLOOR(CAST(M.DataInicial AS FLOAT)) AS DATETIME) BETWEEN CAST(FLOOR(CAST(DataInicial AS FLOAT)) AS DATETIME) and CAST(FLOOR(CAST(DataFinal AS FLOAT)) AS DATETIME))
 , M.CodMov
@@ -188,6 +188,7 @@ ORDER BY M.Funcionario, M.AnoReferencia, M.PeriodoReferencia
                                 if (funcAccum.Item4 > 30)
                                 {
                                     rede.Duracao -= (funcAccum.Item4 - 30); // Limita dias a 30 corridos
+                                    funcAccum = new Tuple<string, int, int, double>(funcAccum.Item1, funcAccum.Item2, funcAccum.Item3, 30);
                                 }
                             }
 
