@@ -266,12 +266,13 @@ namespace DRAROTRO.HumanResources.SS2020.Engines {
         public override int UpdateDataEx(Company company, string query) {
             ErpBS MotorLE = this.MotorLE(company.Codigo);
 
-            using System.Data.Common.DbCommand command = MotorLE.DSO.BDAPL.CreateCommand();
-            DbConnectionHelper.ResetCommandTimeOut(command);
-            command.CommandText = query;
-            TransactionManager.SetCommandTransaction(command);
+            using (System.Data.Common.DbCommand command = MotorLE.DSO.BDAPL.CreateCommand()) {
+                DbConnectionHelper.ResetCommandTimeOut(command);
+                command.CommandText = query;
+                TransactionManager.SetCommandTransaction(command);
 
-            return command.ExecuteNonQuery();
+                return command.ExecuteNonQuery();
+            }
         }
 
         public override bool GerarDrEmpresa(LinhaGerarDR parameters, int Ano, int Mes, bool appendToFile, string folderOrFile, out string avisos) {

@@ -94,9 +94,9 @@ FROM #TMP T
 	  
 SET NOCOUNT OFF;
 SELECT * FROM #TMP", company.DBName, ano, mes, string.Join("','", ausencias.Select(a => (a ?? string.Empty).Replace("'", "''"))), (PPAAcertoFPA ? 1 : 0));
-                using System.Data.Common.DbCommand cmd = MotorLE.DSO.BDAPL.CreateCommand();
+                System.Data.Common.DbCommand cmd = MotorLE.DSO.BDAPL.CreateCommand();
                 cmd.CommandText = sql;
-                using System.Data.Common.DbDataReader reader = cmd.ExecuteReader();
+                System.Data.Common.DbDataReader reader = cmd.ExecuteReader();
 
                 while (reader.Read())
                 {
