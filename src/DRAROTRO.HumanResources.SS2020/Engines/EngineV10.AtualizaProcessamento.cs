@@ -112,7 +112,7 @@ linha.NumProc);
                                 }
                             }
                             // actualiza remuneracoes
-                            bool teveChanceDelLimite = false;
+                            bool teveAlteracaoLimite = false;
                             passo--;
                             foreach (var linhaProc in proc)
                             {
@@ -127,7 +127,7 @@ linha.NumProc);
                                     recalcular.Add(linha);
                                     if (aplicaLimite && Math.Round(linha.Valor, 2) != Math.Round(linhaProc.NovoValor, 2))
                                     {
-                                        teveChanceDelLimite = true;
+                                        teveAlteracaoLimite = true;
                                         linha.Valor = linhaProc.NovoValor;
                                         linha.ValorIliquido = linhaProc.NovoValor;
                                         linha.ValorIliquidoEfectivo = linhaProc.NovoValor;
@@ -167,15 +167,15 @@ linha.NumProc);
                                 temp.Add(new Tuple<RhpBEProcRemuneracao, double, double>(rem, rem.ValorSujeitoSegSocial, rem.ValorSegSocialEntPat));
                             }
 
-                            if (!teveChanceDelLimite)
+                            if (!teveAlteracaoLimite)
                             {
                                 var existeLinhaExtra = motor.Consulta(string.Format("Select Count(*) from MovimentosFuncionarios Where NumProc = {0} And origem = 23", NumProc));
                                 if (!existeLinhaExtra.NoFim())
                                 {
-                                    teveChanceDelLimite = Convert.ToInt32(existeLinhaExtra.Valor(0)) > 0;
+                                    teveAlteracaoLimite = Convert.ToInt32(existeLinhaExtra.Valor(0)) > 0;
                                 }
                             }
-                            if (teveChanceDelLimite)
+                            if (teveAlteracaoLimite)
                             {
                                 // para recalcular todos os valores e rubricas que dependem de ter limite e diminuiu o valor total.
                                 existente.Recalcular = true;
@@ -206,20 +206,20 @@ linha.NumProc);
                             {
                                 string ss = existente.SegurancaSocial;
                                 DateTime dataCalc = existente.DataProcessamento;
-                                double base64, totalDesc;
-                                if (!string.IsNullOrWhiteSpace(ss) && motor.RecursosHumanos.SegurancaSocial.DaDescontosHistorico(ss, dataCalc, out base64, out totalDesc))
+                                double taxa, totalDesc;
+                                if (!string.IsNullOrWhiteSpace(ss) && motor.RecursosHumanos.SegurancaSocial.DaDescontosHistorico(ss, dataCalc, out taxa, out totalDesc))
                                 {
-                                    base64 = Math.Round(base64, 2);
+                                    taxa = Math.Round(taxa, 2);
                                     // especificidade SS2019
-                                    base64 -= base64 * Convert.ToDouble(percSS) / 100.0;
-                                    base64 = Math.Round(base64, percSS > 0 ? 1 : 2, MidpointRounding.AwayFromZero);
+                                    taxa -= taxa * Convert.ToDouble(percSS) / 100.0;
+                                    taxa = Math.Round(taxa, percSS > 0 ? 1 : 2, MidpointRounding.AwayFromZero);
                                     // FIM
                                     double valorISS = 0;
                                     if (rem.CamposUtil.Existe("CDU_ValorISSEP"))
                                         valorISS = Plataforma.Utils.FDbl(rem.CamposUtil["CDU_ValorISSEP"].Valor);
                                     if (rem.CamposUtil.Existe("CDU_ValorISSEPAF"))
                                         valorISS += Plataforma.Utils.FDbl(rem.CamposUtil["CDU_ValorISSEPAF"].Valor);
-                                    double valorEnc = (rem.ValorSujeitoSegSocial - valorISS) * base64 / 100.0;
+                                    double valorEnc = (rem.ValorSujeitoSegSocial - valorISS) * taxa / 100.0;
                                     rem.ValorSegSocialEntPat = valorEnc;
 
                                     // actualiza encargos segurança social na ficha

@@ -26,8 +26,8 @@ namespace DRAROTRO.HumanResources.SS2020.Engines {
             return Convert.ToDateTime(valor);
         }
 
-        private void InsereFaltasAusenciaProlongada(ErpBS MotorLE, RhpBEAusenciaProFunc AusenciaProFunc, RhpBEAusenciaProFaltas AusenciaFaltas, RhpBEAusenciaProlongada TipoAusencia, string estabelecimento, DateTime DataFinalNova, bool LayOff, decimal percentagem, bool SubTurnoProporcional, bool SubAlimProporcional) {
-            DateTime DataInicioClculo;
+        private void InsereFaltasAusenciaProlongada(ErpBS motor, RhpBEAusenciaProFunc AusenciaProFunc, RhpBEAusenciaProFaltas AusenciaFaltas, RhpBEAusenciaProlongada TipoAusencia, string estabelecimento, DateTime DataFinalNova, bool LayOff, decimal percentagem, bool SubTurnoProporcional, bool SubAlimProporcional) {
+            DateTime DataInicioCalculo;
             int NumeroDiasAusencia = 0;
 
             if (DataFinalNova.IsEmpty()) DataFinalNova = AusenciaProFunc.DataFinal;
@@ -35,19 +35,19 @@ namespace DRAROTRO.HumanResources.SS2020.Engines {
             //Pode ser que haja dias prolongados que tenham começado (DataInicial)
             //antes de DataFinal mas que terminem depois de DataFinal
             if (AusenciaProFunc.DataFinal < DataFinalNova) {
-                DataInicioClculo = AusenciaProFunc.DataFinal.AddDays(1);
-                NumeroDiasAusencia = MotorLE.RecursosHumanos.AusenciasProFunc.CalculaNumeroDiasAusencia(estabelecimento, AusenciaProFunc.DataInicial, AusenciaProFunc.DataFinal, (RhpBETipos.EnuTipoDiasFaltasAusencia)TipoAusencia.TipoDiasAusencia);
+                DataInicioCalculo = AusenciaProFunc.DataFinal.AddDays(1);
+                NumeroDiasAusencia = motor.RecursosHumanos.AusenciasProFunc.CalculaNumeroDiasAusencia(estabelecimento, AusenciaProFunc.DataInicial, AusenciaProFunc.DataFinal, (RhpBETipos.EnuTipoDiasFaltasAusencia)TipoAusencia.TipoDiasAusencia);
             } else {
-                DataInicioClculo = AusenciaProFunc.DataInicial;
+                DataInicioCalculo = AusenciaProFunc.DataInicial;
                 NumeroDiasAusencia = 0;
             }
 
-            DateTime DataProlongadaIterador = DataInicioClculo;
+            DateTime DataProlongadaIterador = DataInicioCalculo;
             int QtdDiasUteis = 0;
 
             //Dias úteis de ausência anterior:
             if (TipoAusencia.TipoAusencia.InList(RhpBETipos.EnuTipoAusenciaProlongada.eFalta, RhpBETipos.EnuTipoAusenciaProlongada.eLicenseamentoSemRetribuicao) && !AusenciaProFunc.DataReferencia.IsEmpty())
-                QtdDiasUteis = DaDiasUtilAusenciaProl(MotorLE, AusenciaProFunc.Funcionario, TipoAusencia.Ausencia, AusenciaProFunc.DataReferencia, AusenciaProFunc.DataInicial);
+                QtdDiasUteis = DaDiasUtilAusenciaProl(motor, AusenciaProFunc.Funcionario, TipoAusencia.Ausencia, AusenciaProFunc.DataReferencia, AusenciaProFunc.DataInicial);
 
             QtdDiasUteis += NumeroDiasAusencia;
 
@@ -69,35 +69,35 @@ namespace DRAROTRO.HumanResources.SS2020.Engines {
                 if (NumDias > 0) {
                     NumDias = Math.Min(NumDias, (DataFinalNova - DataProlongadaIterador).Days + 1);
 
-                    DateTime DataFinalFalSelecionada = MotorLE.RecursosHumanos.AusenciasProFunc.CalculaDataFinalAusenciaNumeroDias(estabelecimento,
+                    DateTime DataFinalFalSelecionada = motor.RecursosHumanos.AusenciasProFunc.CalculaDataFinalAusenciaNumeroDias(estabelecimento,
                                         DataProlongadaIterador, NumDias, (RhpBETipos.EnuTipoDiasFaltasAusencia)TipoAusencia.TipoDiasAusencia);
 
                     if (DataFinalFalSelecionada > DataFinalNova)
                         DataFinalFalSelecionada = DataFinalNova;
 
-                    MotorLE.RecursosHumanos.CadastroFaltas.InsereFaltasAusenciaProlongadaEx(AusenciaProFunc.Funcionario, faltaSelecionada.Falta,
+                    motor.RecursosHumanos.CadastroFaltas.InsereFaltasAusenciaProlongadaEx(AusenciaProFunc.Funcionario, faltaSelecionada.Falta,
                                                         DataProlongadaIterador, DataFinalFalSelecionada, AusenciaProFunc.ExcluiEstat,
                                                         AusenciaProFunc.ExcluiProc, (RhpBETipos.EnuTipoDiasFaltasAusencia)TipoAusencia.TipoDiasAusencia);
 
                     if (percentagem != 1) {
                         if (LayOff)
-                            MotorLE.DSO.ExecuteSQL(string.Format(System.Globalization.NumberFormatInfo.InvariantInfo, @"UPDATE CadastroFaltas SET Tempo = {0} WHERE Funcionario = '{1}' And Origem = 11 
+                            motor.DSO.ExecuteSQL(string.Format(System.Globalization.NumberFormatInfo.InvariantInfo, @"UPDATE CadastroFaltas SET Tempo = {0} WHERE Funcionario = '{1}' And Origem = 11 
                                        And Falta = '{2}' And JaProcessado = 0 AND Data BETWEEN '{3}' And '{4}'", percentagem, EscapaSql(AusenciaProFunc.Funcionario), EscapaSql(faltaSelecionada.Falta), DataProlongadaIterador.ToSql(), DataFinalFalSelecionada.ToSql()));
 
                         if (SubAlimProporcional || SubTurnoProporcional) {
-                            RhpBEFalta FaltaDetalhe = MotorLE.RecursosHumanos.Faltas.Edita(faltaSelecionada.Falta);
+                            RhpBEFalta FaltaDetalhe = motor.RecursosHumanos.Faltas.Edita(faltaSelecionada.Falta);
 
                             if (SubTurnoProporcional)
-                                if (FaltaDetalhe.DescontaSubsTurno && !string.IsNullOrWhiteSpace(MotorLE.RecursosHumanos.Params.CodFaltaTurno))
-                                    MotorLE.DSO.ExecuteSQL(string.Format(System.Globalization.NumberFormatInfo.InvariantInfo, @"UPDATE CadastroFaltas SET Tempo = Round(Tempo * {0}, 3) WHERE Funcionario = '{1}' And Origem = 11 
+                                if (FaltaDetalhe.DescontaSubsTurno && !string.IsNullOrWhiteSpace(motor.RecursosHumanos.Params.CodFaltaTurno))
+                                    motor.DSO.ExecuteSQL(string.Format(System.Globalization.NumberFormatInfo.InvariantInfo, @"UPDATE CadastroFaltas SET Tempo = Round(Tempo * {0}, 3) WHERE Funcionario = '{1}' And Origem = 11 
                                                             And Falta = '{2}' And JaProcessado = 0 AND Data BETWEEN '{3}' And '{4}'",
-                                                            percentagem, EscapaSql(AusenciaProFunc.Funcionario), EscapaSql(MotorLE.RecursosHumanos.Params.CodFaltaTurno), DataProlongadaIterador.ToSql(), DataFinalFalSelecionada.ToSql()));
+                                                            percentagem, EscapaSql(AusenciaProFunc.Funcionario), EscapaSql(motor.RecursosHumanos.Params.CodFaltaTurno), DataProlongadaIterador.ToSql(), DataFinalFalSelecionada.ToSql()));
 
                             if (SubAlimProporcional)
-                                if (FaltaDetalhe.DescontaSubsAlimentacao && !string.IsNullOrWhiteSpace(MotorLE.RecursosHumanos.Params.CodFaltaAlim))
-                                    MotorLE.DSO.ExecuteSQL(string.Format(System.Globalization.NumberFormatInfo.InvariantInfo, @"UPDATE CadastroFaltas SET Tempo = Round(Tempo * {0}, 3) WHERE Funcionario = '{1}' And Origem = 11 
+                                if (FaltaDetalhe.DescontaSubsAlimentacao && !string.IsNullOrWhiteSpace(motor.RecursosHumanos.Params.CodFaltaAlim))
+                                    motor.DSO.ExecuteSQL(string.Format(System.Globalization.NumberFormatInfo.InvariantInfo, @"UPDATE CadastroFaltas SET Tempo = Round(Tempo * {0}, 3) WHERE Funcionario = '{1}' And Origem = 11 
                                                             And Falta = '{2}' And JaProcessado = 0 AND Data BETWEEN '{3}' And '{4}'",
-                                                            percentagem, EscapaSql(AusenciaProFunc.Funcionario), EscapaSql(MotorLE.RecursosHumanos.Params.CodFaltaAlim), DataProlongadaIterador.ToSql(), DataFinalFalSelecionada.ToSql()));
+                                                            percentagem, EscapaSql(AusenciaProFunc.Funcionario), EscapaSql(motor.RecursosHumanos.Params.CodFaltaAlim), DataProlongadaIterador.ToSql(), DataFinalFalSelecionada.ToSql()));
                         }
 
                         //Bug 10537: 11.2 Os dias sem desconto da RD Redução Diária de RV (C/SD-RD) são colocados conforme o mês (Mês 30 dias e Fev 28\29 dias)
@@ -109,7 +109,7 @@ namespace DRAROTRO.HumanResources.SS2020.Engines {
                         for (DateTime dataDoCiclo = DataProlongadaIterador.FirstDayOfMonth(); dataDoCiclo <= DataFinalFalSelecionada; dataDoCiclo = dataDoCiclo.AddMonths(1)) {
                             DateTime dataFimMesDoCiclo = dataDoCiclo.AddMonths(1).AddDays(-1);
                             if (dataFimMesDoCiclo.Day == 31) {
-                                StdBELista dataFixa30Lst = MotorLE.Consulta($"SELECT PD.DiasProcessamentoFixo30 FROM Funcionarios F " +
+                                StdBELista dataFixa30Lst = motor.Consulta($"SELECT PD.DiasProcessamentoFixo30 FROM Funcionarios F " +
                                     $"INNER JOIN PeriodoDetalhado PD ON F.Periodo = PD.Periodo " +
                                     $"WHERE PD.Ano = {dataDoCiclo.Year} AND F.Codigo = '{EscapaSql(AusenciaProFunc.Funcionario)}' " +
                                     $"AND CONVERT(DATETIME, '{dataFimMesDoCiclo.ToString("MM-dd-yyyy")}',110) " +
@@ -118,11 +118,11 @@ namespace DRAROTRO.HumanResources.SS2020.Engines {
                                 if (!dataFixa30Lst.NoFim() && Convert.ToInt32(dataFixa30Lst.Valor(0)) > 30)
                                     continue;
 
-                                StdBELista temporFimMesLst = MotorLE.Consulta($"SELECT COUNT(*) FROM CadastroFaltas WHERE Funcionario = '{EscapaSql(AusenciaProFunc.Funcionario)}' " +
+                                StdBELista faltasMesLst = motor.Consulta($"SELECT COUNT(*) FROM CadastroFaltas WHERE Funcionario = '{EscapaSql(AusenciaProFunc.Funcionario)}' " +
                                     $"And Origem = 11 And Falta = '{EscapaSql(faltaSelecionada.Falta)}' " +
                                     $"And JaProcessado = 0 AND year(Data) = {dataDoCiclo.Year} And month(Data) = {dataDoCiclo.Month}");
-                                if ((int)temporFimMesLst.Valor(0) == 31) {
-                                    MotorLE.DSO.ExecuteSQL(string.Format(System.Globalization.NumberFormatInfo.InvariantInfo, @"UPDATE CadastroFaltas SET ExcluiProc = 1 WHERE Funcionario = '{0}' And Origem = 11 
+                                if ((int)faltasMesLst.Valor(0) == 31) {
+                                    motor.DSO.ExecuteSQL(string.Format(System.Globalization.NumberFormatInfo.InvariantInfo, @"UPDATE CadastroFaltas SET ExcluiProc = 1 WHERE Funcionario = '{0}' And Origem = 11 
                                        And Falta = '{1}' And JaProcessado = 0 AND Data = '{2}'", EscapaSql(AusenciaProFunc.Funcionario), EscapaSql(faltaSelecionada.Falta), dataFimMesDoCiclo.ToSql()));
                                 }
                             }
@@ -136,25 +136,25 @@ namespace DRAROTRO.HumanResources.SS2020.Engines {
             }
         }
 
-        private int DaDiasUtilAusenciaProl(ErpBS MotorLE, string funcionario, string Ausencia, DateTime DataRef, DateTime DataValidacao) {
-            int DaDiasUtilAusenciaProl = 0;
+        private int DaDiasUtilAusenciaProl(ErpBS motor, string funcionario, string Ausencia, DateTime DataRef, DateTime DataValidacao) {
+            int diasUteis = 0;
 
-            StdBELista trinco = MotorLE.Consulta(string.Format(@"SELECT ISNULL(SUM(NumDiasAusencia),0) NumDiasAusencia FROM   FuncComplementosBaixa 
+            StdBELista diasAusenciaLst = motor.Consulta(string.Format(@"SELECT ISNULL(SUM(NumDiasAusencia),0) NumDiasAusencia FROM   FuncComplementosBaixa 
                                                 WHERE  Funcionario='{0}' AND Ausencia = '{1}' 
                                                 AND DataReferencia = '{2}' AND DataInicial < '{3}' ",
                                                    EscapaSql(funcionario), EscapaSql(Ausencia), DataRef.ToSql(), DataValidacao.ToSql()));
 
-            if (!trinco.Vazia())
-                DaDiasUtilAusenciaProl = (int)trinco.Valor(0);
+            if (!diasAusenciaLst.Vazia())
+                diasUteis = (int)diasAusenciaLst.Valor(0);
             else
-                DaDiasUtilAusenciaProl = 0;
+                diasUteis = 0;
 
-            return DaDiasUtilAusenciaProl;
+            return diasUteis;
         }
 
-        private void ValidaGravacao(ErpBS MotorLE, RhpBEAusenciaProFunc AusenciaProFunc, bool permiteComProcessamentos, RhpBETipos.EnuTipoAusenciaProlongada tipoAusencia, CreateAbsencesParameters createAbsencesParameters) {
+        private void ValidaGravacao(ErpBS motor, RhpBEAusenciaProFunc AusenciaProFunc, bool permiteComProcessamentos, RhpBETipos.EnuTipoAusenciaProlongada tipoAusencia, CreateAbsencesParameters createAbsencesParameters) {
             //Comum
-            StdBECampos dataprocessamentoLst = MotorLE.RecursosHumanos.Funcionarios.DaValorAtributos(AusenciaProFunc.Funcionario, "DataUltProcessamento", "DataAdmissao", "DataDemissao");
+            StdBECampos dataprocessamentoLst = motor.RecursosHumanos.Funcionarios.DaValorAtributos(AusenciaProFunc.Funcionario, "DataUltProcessamento", "DataAdmissao", "DataDemissao");
 
             if (!permiteComProcessamentos) {
                 if (DaValorData(dataprocessamentoLst["DataUltProcessamento"].Valor, DateTime.MinValue) > AusenciaProFunc.DataInicial) {
@@ -171,9 +171,9 @@ namespace DRAROTRO.HumanResources.SS2020.Engines {
             if (tipoAusencia != RhpBETipos.EnuTipoAusenciaProlongada.eGozoFerias) {
                 //Bug 10086: 11.1 Do not allow vacation day conflicting with other  absence entries . ok
                 string sql = string.Format("SELECT COUNT(*) FROM Ferias WHERE Funcionario = '{0}' AND DataFeria BETWEEN '{1}' AND '{2}'", EscapaSql(AusenciaProFunc.Funcionario), AusenciaProFunc.DataInicial.ToSql(), AusenciaProFunc.DataFinal.ToSql());
-                if ((int)MotorLE.DaValorUnico(sql) > 0) {
+                if ((int)motor.DaValorUnico(sql) > 0) {
                     string msgPergunta = string.Format("O funcionário {0} na empresa {1} tem férias marcadas no período da ausência.\n" +
-                        "Deseja continuar?", AusenciaProFunc.Funcionario, MotorLE.Contexto.CodEmp);
+                        "Deseja continuar?", AusenciaProFunc.Funcionario, motor.Contexto.CodEmp);
 
                     if (System.Windows.Forms.MessageBox.Show(createAbsencesParameters.Window, msgPergunta, "Confirmação", System.Windows.Forms.MessageBoxButtons.OKCancel, System.Windows.Forms.MessageBoxIcon.Question) != System.Windows.Forms.DialogResult.OK) {
                         throw new Exception("Existem férias marcadas no período da ausência.");
@@ -182,15 +182,15 @@ namespace DRAROTRO.HumanResources.SS2020.Engines {
             }
         }
         public override void UpdateData(Company company, string query) {
-            ErpBS MotorLE = this.MotorLE(company.Codigo);
+            ErpBS motor = MotorLE(company.Codigo);
 
-            MotorLE.DSO.ExecuteSQL(query);
+            motor.DSO.ExecuteSQL(query);
         }
 
         public override void CreateMonthlyChange(Company company, CreateMonthyChangesParameters parameters) {
             string remuneracao = parameters.Remuneracao;
-            ErpBS MotorLE = this.MotorLE(company.Codigo);
-            RhpBEParametros parametros = MotorLE.RecursosHumanos.Params;
+            ErpBS motor = MotorLE(company.Codigo);
+            RhpBEParametros parametros = motor.RecursosHumanos.Params;
 
             if (string.Equals(parametros.CodVencimento, remuneracao, StringComparison.OrdinalIgnoreCase) ||
                 string.Equals(parametros.CodDiuturnidade, remuneracao, StringComparison.OrdinalIgnoreCase) ||
@@ -205,12 +205,12 @@ namespace DRAROTRO.HumanResources.SS2020.Engines {
             RhpBEAltMensaisRemuneracao aux = null;
 
             if (parameters.UpdateExists) {
-                object existeLin = MotorLE.DaValorUnico(string.Format(
+                object existeLin = motor.DaValorUnico(string.Format(
                     @"SELECT TOP 1 IDLinha FROM AltMesRemuneracoes where Funcionario = '{0}' AND Ano = {1} and Mes = {2} AND Remuneracao = '{3}'",
                     EscapaSql(parameters.Linha.Funcionario), parameters.Linha.AnoRef, parameters.Linha.PeriodoRef, EscapaSql(parameters.Remuneracao)));
 
                 if (existeLin is Guid) {
-                    aux = MotorLE.RecursosHumanos.AltMensaisRemuneracoes.Edita(((Guid)existeLin).ToString());
+                    aux = motor.RecursosHumanos.AltMensaisRemuneracoes.Edita(((Guid)existeLin).ToString());
 
                     if (aux != null) {
                         if (Math.Abs(aux.Valor - valorDif) < double.Epsilon) {
@@ -224,7 +224,7 @@ namespace DRAROTRO.HumanResources.SS2020.Engines {
 
                         if (Math.Abs(valorDif) < double.Epsilon) {
                             //Valor=0: Apaga a valor que já exsite
-                            MotorLE.RecursosHumanos.AltMensaisRemuneracoes.Remove(aux.IDLinha);
+                            motor.RecursosHumanos.AltMensaisRemuneracoes.Remove(aux.IDLinha);
                             return;
                         }
                     }
@@ -237,7 +237,7 @@ namespace DRAROTRO.HumanResources.SS2020.Engines {
             }
 
             if (aux == null) {
-                string per = Convert.ToString(MotorLE.RecursosHumanos.Funcionarios.DaValorAtributo(parameters.Linha.Funcionario, "Periodo"));
+                string per = Convert.ToString(motor.RecursosHumanos.Funcionarios.DaValorAtributo(parameters.Linha.Funcionario, "Periodo"));
 
                 aux = new RhpBEAltMensaisRemuneracao() {
                     EmModoEdicao = false,
@@ -260,13 +260,13 @@ namespace DRAROTRO.HumanResources.SS2020.Engines {
                 aux.ValorUnitario = valorDif;
             }
 
-            MotorLE.RecursosHumanos.AltMensaisRemuneracoes.Actualiza(aux);
+            motor.RecursosHumanos.AltMensaisRemuneracoes.Actualiza(aux);
         }
 
         public override int UpdateDataEx(Company company, string query) {
-            ErpBS MotorLE = this.MotorLE(company.Codigo);
+            ErpBS motor = MotorLE(company.Codigo);
 
-            using (System.Data.Common.DbCommand command = MotorLE.DSO.BDAPL.CreateCommand()) {
+            using (System.Data.Common.DbCommand command = motor.DSO.BDAPL.CreateCommand()) {
                 DbConnectionHelper.ResetCommandTimeOut(command);
                 command.CommandText = query;
                 TransactionManager.SetCommandTransaction(command);
@@ -276,15 +276,15 @@ namespace DRAROTRO.HumanResources.SS2020.Engines {
         }
 
         public override bool GerarDrEmpresa(LinhaGerarDR parameters, int Ano, int Mes, bool appendToFile, string folderOrFile, out string avisos) {
-            ErpBS MotorLE = this.MotorLE(parameters.Company.Codigo);
+            ErpBS motor = MotorLE(parameters.Company.Codigo);
 
             if (!appendToFile)
-                folderOrFile = Path.Combine(folderOrFile, string.Concat(MotorLE.Contexto.IFNIF.Substring(0, 9), Mes.ToString("00"), ".TXT"));
+                folderOrFile = Path.Combine(folderOrFile, string.Concat(motor.Contexto.IFNIF.Substring(0, 9), Mes.ToString("00"), ".TXT"));
 
             List<RhpBEErroAlertaSS> errosAvisos = new List<RhpBEErroAlertaSS>();
             double valorDevido = 0d, valorContribuicao = 0d;
-            int totalTrabalhores = 0;
-            MotorLE.RecursosHumanos.ProcessamentoSegSocial.GerarMagneticoPT(folderOrFile, (short)Ano, (byte)Mes, errosAvisos, ref valorDevido, ref valorContribuicao, ref totalTrabalhores, appendToFile);
+            int totalTrabalhadores = 0;
+            motor.RecursosHumanos.ProcessamentoSegSocial.GerarMagneticoPT(folderOrFile, (short)Ano, (byte)Mes, errosAvisos, ref valorDevido, ref valorContribuicao, ref totalTrabalhadores, appendToFile);
             avisos = string.Empty;
 
             foreach (RhpBEErroAlertaSS item in errosAvisos) {

@@ -12,9 +12,9 @@ namespace DRAROTRO.HumanResources.SS2020.Engines
         public override List<Processamento> GetProcessamentos(List<Company> companies, int Ano, int mes, IEnumerable<string> ausencias, bool propLimHorasCompleto, bool parciaisUsaRegraSS, bool usarRegrasCodTrab, bool fixFev28, out string avisos, ProgressChangedEventHandler progress, System.ComponentModel.CancelEventArgs cancelArgs)
 		{
             var codEmpresa = companies.FirstOrDefault().Codigo;
-            ErpBS100.ErpBS MotorLE = this.MotorLE(codEmpresa);
-			var redeTrabalho = new List<Processamento>();
-			Processamento rede = null;
+            ErpBS100.ErpBS motor = MotorLE(codEmpresa);
+			var linhas = new List<Processamento>();
+			Processamento linha = null;
 
             int y = 0;
             System.Text.StringBuilder retAvisos = new System.Text.StringBuilder();
@@ -82,12 +82,12 @@ WHERE M.Ano = {Ano} AND M.Origem IN (11,7) AND M.MesFiscal = {mes} AND A.Ausenci
 ORDER BY M.Funcionario, M.AnoReferencia, M.PeriodoReferencia
 ";
 
-                var registos = MotorLE.Consulta(query);
+                var registos = motor.Consulta(query);
                 while (!registos.NoFim())
                 {
                     double rmmg = DaRmmg(Convert.ToInt32(registos.Valor("AnoReferencia")), Convert.ToInt32(registos.Valor("DomicilioFiscal")));
 
-                    redeTrabalho.Add(rede = new Processamento()
+                    linhas.Add(linha = new Processamento()
 					{
 						Empresa = company.Codigo,
 						Funcionario = Convert.ToString(registos.Valor("Funcionario")),
@@ -113,28 +113,28 @@ ORDER BY M.Funcionario, M.AnoReferencia, M.PeriodoReferencia
 
 					});
 					
-                    double r = Convert.ToDouble(registos.Valor("HorasHorario"));
-                    double s = Convert.ToDouble(registos.Valor("HorasIRT"));
+                    double horasHorario = Convert.ToDouble(registos.Valor("HorasHorario"));
+                    double horasIRT = Convert.ToDouble(registos.Valor("HorasIRT"));
 
-                    rede.Duracao = Extensions.FixDuracao(rede.AnoRef, rede.PeriodoRef, rede.Duracao);
+                    linha.Duracao = Extensions.FixDuracao(linha.AnoRef, linha.PeriodoRef, linha.Duracao);
 
-					if (rede.Parcial == true)
+					if (linha.Parcial == true)
 					{
                         if (parciaisUsaRegraSS)
                         {
-                            rede.Notas += $"RMMG por dia = {rede.RMMG:N2} / {rede.DiasProc30} dias proc. fixo\n";
+                            linha.Notas += $"RMMG por dia = {linha.RMMG:N2} / {linha.DiasProc30} dias proc. fixo\n";
 
                             bool processo = true;
                             if (DBNull.Value.Equals(registos.Valor("FaltaInicial")) || DBNull.Value.Equals(registos.Valor("FaltaFinal"))
                                 || string.IsNullOrWhiteSpace(Convert.ToString(registos.Valor("FaltaInicial"))) || string.IsNullOrWhiteSpace(Convert.ToString(registos.Valor("FaltaFinal"))))
                             {
-                                retAvisos.AppendLine($"Não foi possivel determinar as faltas associadas à ausência do funcionário {rede.Funcionario} na empresa {company.Codigo}.");
+                                retAvisos.AppendLine($"Não foi possivel determinar as faltas associadas à ausência do funcionário {linha.Funcionario} na empresa {company.Codigo}.");
                                 processo = false;
                             }
                             if (DBNull.Value.Equals(registos.Valor("DataAusIniEfetiva")) || DBNull.Value.Equals(registos.Valor("DataAusFimEfetiva"))
                                 || string.IsNullOrWhiteSpace(Convert.ToString(registos.Valor("DataAusIniEfetiva"))) || string.IsNullOrWhiteSpace(Convert.ToString(registos.Valor("DataAusFimEfetiva"))))
                             {
-                                retAvisos.AppendLine($"Não foi possivel determinar a ausência total para o funcionário {rede.Funcionario} na empresa {company.Codigo}.");
+                                retAvisos.AppendLine($"Não foi possivel determinar a ausência total para o funcionário {linha.Funcionario} na empresa {company.Codigo}.");
                                 processo = false;
                             }
                             if (processo)
@@ -175,95 +175,95 @@ ORDER BY M.Funcionario, M.AnoReferencia, M.PeriodoReferencia
                                     }
                                 }
 
-                                rede.Duracao = Extensions.FixDuracao(rede.AnoRef, rede.PeriodoRef, Math.Min(30, (fFim - fIni).Duration().Days + 1));
+                                linha.Duracao = Extensions.FixDuracao(linha.AnoRef, linha.PeriodoRef, Math.Min(30, (fFim - fIni).Duration().Days + 1));
                             }
 
-                            if (funcAccum.Item1 != rede.Funcionario || funcAccum.Item2 != rede.AnoRef || funcAccum.Item3 != rede.PeriodoRef)
+                            if (funcAccum.Item1 != linha.Funcionario || funcAccum.Item2 != linha.AnoRef || funcAccum.Item3 != linha.PeriodoRef)
                             {
-                                funcAccum = new Tuple<string, int, int, double>(rede.Funcionario, rede.AnoRef, rede.PeriodoRef, rede.Duracao);
+                                funcAccum = new Tuple<string, int, int, double>(linha.Funcionario, linha.AnoRef, linha.PeriodoRef, linha.Duracao);
                             }
                             else
                             {
-                                funcAccum = new Tuple<string, int, int, double>(funcAccum.Item1, funcAccum.Item2, funcAccum.Item3, funcAccum.Item4 + rede.Duracao);
+                                funcAccum = new Tuple<string, int, int, double>(funcAccum.Item1, funcAccum.Item2, funcAccum.Item3, funcAccum.Item4 + linha.Duracao);
                                 if (funcAccum.Item4 > 30)
                                 {
-                                    rede.Duracao -= (funcAccum.Item4 - 30); // Limita dias a 30 corridos
+                                    linha.Duracao -= (funcAccum.Item4 - 30); // Limita dias a 30 corridos
                                     funcAccum = new Tuple<string, int, int, double>(funcAccum.Item1, funcAccum.Item2, funcAccum.Item3, 30);
                                 }
                             }
 
-                            rede.ValorParcial30 = Convert.ToDouble(registos.Valor("Vencimento")) / rede.DiasProc30 * rede.Duracao;
+                            linha.ValorParcial30 = Convert.ToDouble(registos.Valor("Vencimento")) / linha.DiasProc30 * linha.Duracao;
 
-                            rede.Notas += $"Vencimento considerado = {Convert.ToDouble(registos.Valor("Vencimento"))}\n";
+                            linha.Notas += $"Vencimento considerado = {Convert.ToDouble(registos.Valor("Vencimento"))}\n";
 
-                            if (Convert.ToDouble(registos.Valor("Vencimento")) < rede.RMMG)
+                            if (Convert.ToDouble(registos.Valor("Vencimento")) < linha.RMMG)
                             {
-                                rede.LimMin = rede.ValorParcial30.Value;
-                                rede.Notas += $"Limite mín. = Vencimento base 30 dias (Vencimento < RMMG).\n";
+                                linha.LimMin = linha.ValorParcial30.Value;
+                                linha.Notas += $"Limite mín. = Vencimento base 30 dias (Vencimento < RMMG).\n";
 
-                                rede.LimMax = Extensions.Arredonda(rede.Duracao * rede.RMMGDia * 3 * rede.PercHorario, 2);
-                                rede.Notas += $"Limite máx. = 3 x RMMG.\n";
+                                linha.LimMax = Extensions.Arredonda(linha.Duracao * linha.RMMGDia * 3 * linha.PercHorario, 2);
+                                linha.Notas += $"Limite máx. = 3 x RMMG.\n";
                             }
                             else
                             {
-                                rede.ValorParcial30 = Extensions.Arredonda(rede.ValorParcial30.Value * 2 / 3, 2);
-                                rede.LimMin = Extensions.Arredonda(rede.Duracao * rede.RMMGDia * rede.PercHorario, 2);
-                                rede.RetribNormalDia = rede.RetribNormal / rede.DiasProc30;
+                                linha.ValorParcial30 = Extensions.Arredonda(linha.ValorParcial30.Value * 2 / 3, 2);
+                                linha.LimMin = Extensions.Arredonda(linha.Duracao * linha.RMMGDia * linha.PercHorario, 2);
+                                linha.RetribNormalDia = linha.RetribNormal / linha.DiasProc30;
 
-                                if (rede.AnoRef >= 2021 && !usarRegrasCodTrab)
+                                if (linha.AnoRef >= 2021 && !usarRegrasCodTrab)
                                 {
-                                    var retMinSugerida = rede.RetribNormalDia * rede.Duracao;
-                                    if (retMinSugerida > rede.LimMin)
+                                    var retMinSugerida = linha.RetribNormalDia * linha.Duracao;
+                                    if (retMinSugerida > linha.LimMin)
                                     {
-                                        rede.LimMin = Extensions.Arredonda(retMinSugerida, 2);
-                                        rede.Notas += $"Como retribuição normal ilíquida é superior ao RMMG então Limite mín. = {rede.Duracao:0.###} dias * Retribuição normal por dia ({rede.RetribNormal / rede.DiasProc30:C2})\n";
+                                        linha.LimMin = Extensions.Arredonda(retMinSugerida, 2);
+                                        linha.Notas += $"Como retribuição normal ilíquida é superior ao RMMG então Limite mín. = {linha.Duracao:0.###} dias * Retribuição normal por dia ({linha.RetribNormal / linha.DiasProc30:C2})\n";
                                     }
                                     else
                                     {
-                                        rede.Notas += $"Limite mín. = {rede.Duracao:0.###} dias * RMMG por dia\n";
+                                        linha.Notas += $"Limite mín. = {linha.Duracao:0.###} dias * RMMG por dia\n";
                                     }
                                 }
                                 else
                                 {
-                                    rede.Notas += $"Limite mín. = {rede.Duracao:0.###} dias * RMMG por dia\n";
+                                    linha.Notas += $"Limite mín. = {linha.Duracao:0.###} dias * RMMG por dia\n";
                                 }
-                                rede.LimMax = Extensions.Arredonda(rede.Duracao * rede.RMMGDia * 3 * rede.PercHorario, 2);
-                                rede.Notas += $"Limite máx. = 3 x Limite mín.\n";
+                                linha.LimMax = Extensions.Arredonda(linha.Duracao * linha.RMMGDia * 3 * linha.PercHorario, 2);
+                                linha.Notas += $"Limite máx. = 3 x Limite mín.\n";
                             }
                             
-                            rede.NovoValor = Math.Min(Math.Max(rede.ValorParcial30.Value, rede.LimMin), rede.LimMax);
+                            linha.NovoValor = Math.Min(Math.Max(linha.ValorParcial30.Value, linha.LimMin), linha.LimMax);
                         }
                         else
                         {
-                            if (s > 0)
+                            if (horasIRT > 0)
                             {
-                                rede.PercHorario = Math.Min(1, r / s);
-                                rede.Notas += $"Coeficiente horário parcial vs completo {rede.PercHorario:0.###} = {r:0.###}h horário / {s}h IRT\n";
+                                linha.PercHorario = Math.Min(1, horasHorario / horasIRT);
+                                linha.Notas += $"Coeficiente horário parcial vs completo {linha.PercHorario:0.###} = {horasHorario:0.###}h horário / {horasIRT}h IRT\n";
                             }
-                            RecalculaLinhaParcial(MotorLE, company, rede, Convert.ToDateTime(registos.Valor("DataInicial")), Convert.ToDateTime(registos.Valor("DataFinal")), rmmg);
-                            rede.LimMin = Extensions.Arredonda(rede.Duracao * rede.RMMGDia * rede.PercHorario, 2);
+                            RecalculaLinhaParcial(motor, company, linha, Convert.ToDateTime(registos.Valor("DataInicial")), Convert.ToDateTime(registos.Valor("DataFinal")), rmmg);
+                            linha.LimMin = Extensions.Arredonda(linha.Duracao * linha.RMMGDia * linha.PercHorario, 2);
 
-                            if (rede.AnoRef >= 2021 && !usarRegrasCodTrab)
+                            if (linha.AnoRef >= 2021 && !usarRegrasCodTrab)
                             {
-                                double ilMinSugerido = Extensions.Arredonda(rede.RetribNormalDia * rede.Duracao, 2);
-                                if (ilMinSugerido > rede.LimMin)
+                                double ilMinSugerido = Extensions.Arredonda(linha.RetribNormalDia * linha.Duracao, 2);
+                                if (ilMinSugerido > linha.LimMin)
                                 {
-                                    rede.LimMin = ilMinSugerido;
-                                    rede.Notas += $"Como retribuição normal ilíquida é superior ao RMMG então Limite mín. = {rede.Duracao:0.###} dias * Retribuição normal por dia ({rede.RetribNormal / rede.DiasProc30:C2})\n";
+                                    linha.LimMin = ilMinSugerido;
+                                    linha.Notas += $"Como retribuição normal ilíquida é superior ao RMMG então Limite mín. = {linha.Duracao:0.###} dias * Retribuição normal por dia ({linha.RetribNormal / linha.DiasProc30:C2})\n";
                                 }
                                 else
                                 {
-                                    rede.Notas += $"Limite mín. = {rede.Duracao:0.###} dias * RMMG por dia\n";
+                                    linha.Notas += $"Limite mín. = {linha.Duracao:0.###} dias * RMMG por dia\n";
                                 }
                             }
                             else
                             {
-                                rede.Notas += $"Limite mín. = {rede.Duracao:0.###} dias * RMMG por dia\n";
+                                linha.Notas += $"Limite mín. = {linha.Duracao:0.###} dias * RMMG por dia\n";
                             }
                             
-                            rede.LimMax = Extensions.Arredonda(rede.Duracao * rede.RMMGDia * 3 * rede.PercHorario, 2);
+                            linha.LimMax = Extensions.Arredonda(linha.Duracao * linha.RMMGDia * 3 * linha.PercHorario, 2);
                             
-                            rede.NovoValor = Math.Min(Math.Max(rede.ValorAtual, rede.LimMin), rede.LimMax);
+                            linha.NovoValor = Math.Min(Math.Max(linha.ValorAtual, linha.LimMin), linha.LimMax);
                         }
 					}
 					else
@@ -271,54 +271,54 @@ ORDER BY M.Funcionario, M.AnoReferencia, M.PeriodoReferencia
 
                         if (fixFev28)
                         {
-                            rede.Duracao = Extensions.FixDuracaoFev(registos.Valor("FaltaInicial"), registos.Valor("FaltaFinal"), rede.Duracao, out string f);
+                            linha.Duracao = Extensions.FixDuracaoFev(registos.Valor("FaltaInicial"), registos.Valor("FaltaFinal"), linha.Duracao, out string f);
                             if (!string.IsNullOrWhiteSpace(f))
-                                rede.Notas += f;
+                                linha.Notas += f;
                         }
 
                         if (propLimHorasCompleto)
                         {
-                            if (s > 0)
+                            if (horasIRT > 0)
                             {
-                                rede.PercHorario = Math.Min(1, r / s);
-                                rede.Notas += $"Coeficiente horário {rede.PercHorario} = {r}h horário / {s}h IRT\n";
+                                linha.PercHorario = Math.Min(1, horasHorario / horasIRT);
+                                linha.Notas += $"Coeficiente horário {linha.PercHorario} = {horasHorario}h horário / {horasIRT}h IRT\n";
                             }
                         }
-                        if (rede.MOE)
+                        if (linha.MOE)
                         {
-                            rede.LimMin = 0;
-                            rede.Notas += $"Como MOE não é considerado o limíte do RMMG.\n";
+                            linha.LimMin = 0;
+                            linha.Notas += $"Como MOE não é considerado o limíte do RMMG.\n";
                         }
                         else
                         {
-                            rede.LimMin = Extensions.Arredonda(rede.Duracao * rede.RMMGDia * rede.PercHorario, 2);
+                            linha.LimMin = Extensions.Arredonda(linha.Duracao * linha.RMMGDia * linha.PercHorario, 2);
                         }
 
-                        rede.Notas += $"RMMG por dia = {rmmg:N2} / {Convert.ToDouble(registos.Valor("DiasProcessamentoFixo30"))} dias proc. fixo\n";
+                        linha.Notas += $"RMMG por dia = {rmmg:N2} / {Convert.ToDouble(registos.Valor("DiasProcessamentoFixo30"))} dias proc. fixo\n";
 
-                        if (rede.AnoRef >= 2021 && !usarRegrasCodTrab)
+                        if (linha.AnoRef >= 2021 && !usarRegrasCodTrab)
                         {
-                            rede.RetribNormalDia = rede.RetribNormal / rede.DiasProc30;
-                            var retMinSugerida = rede.RetribNormalDia * rede.Duracao;
-                            if (retMinSugerida > rede.LimMin)
+                            linha.RetribNormalDia = linha.RetribNormal / linha.DiasProc30;
+                            var retMinSugerida = linha.RetribNormalDia * linha.Duracao;
+                            if (retMinSugerida > linha.LimMin)
                             {
-                                rede.LimMin = retMinSugerida;
-                                rede.Notas += $"Como retribuição normal ilíquida é superior ao RMMG então Limite mín. = {rede.Duracao:0.###} dias * Retribuição normal por dia ({rede.RetribNormal / rede.DiasProc30:C2})\n";
+                                linha.LimMin = retMinSugerida;
+                                linha.Notas += $"Como retribuição normal ilíquida é superior ao RMMG então Limite mín. = {linha.Duracao:0.###} dias * Retribuição normal por dia ({linha.RetribNormal / linha.DiasProc30:C2})\n";
                             }
                             else
                             {
-                                rede.Notas += $"Limite mín. = {rede.Duracao:0.###} dias * RMMG por dia\n";
+                                linha.Notas += $"Limite mín. = {linha.Duracao:0.###} dias * RMMG por dia\n";
                             }
                         }
                         else
                         {
-                            rede.Notas += $"Limite mín. = {rede.Duracao:0.###} dias * RMMG por dia\n";
+                            linha.Notas += $"Limite mín. = {linha.Duracao:0.###} dias * RMMG por dia\n";
                         }
 
-                        rede.LimMax = Extensions.Arredonda(rede.Duracao * rede.RMMGDia * 3 * rede.PercHorario, 2);
+                        linha.LimMax = Extensions.Arredonda(linha.Duracao * linha.RMMGDia * 3 * linha.PercHorario, 2);
 
-                        rede.NovoValor = Math.Min(Math.Max(rede.ValorAtual, rede.LimMin), rede.LimMax);
-                        rede.Notas += $"Limite máx. = 3 x Limite mín.\n";
+                        linha.NovoValor = Math.Min(Math.Max(linha.ValorAtual, linha.LimMin), linha.LimMax);
+                        linha.Notas += $"Limite máx. = 3 x Limite mín.\n";
                     }
                     registos.Seguinte();
                 }
@@ -330,7 +330,7 @@ ORDER BY M.Funcionario, M.AnoReferencia, M.PeriodoReferencia
             }
 
             avisos = retAvisos.ToString();
-            return redeTrabalho;
+            return linhas;
         }
     }
 }

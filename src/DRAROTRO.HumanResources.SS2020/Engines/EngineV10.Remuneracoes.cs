@@ -19,30 +19,30 @@ namespace DRAROTRO.HumanResources.SS2020.Engines
 
             strSQL += " ORDER BY R.Remuneracao";
 
-            var company = companies.FirstOrDefault().Codigo;
-            ErpBS100.ErpBS objEmpresa = MotorLE(company);
+            var codEmpresa = companies.FirstOrDefault().Codigo;
+            ErpBS100.ErpBS motor = MotorLE(codEmpresa);
             List<ParCodigoDescricao> remuneracoes = new List<ParCodigoDescricao>();
 
-            int adicionados = 0;
+            int contador = 0;
 
             foreach (var emp in companies)
             {
-                StdBE100.StdBELista rsHolidays = objEmpresa.Consulta(string.Format(strSQL, emp.DBName));
+                StdBE100.StdBELista rsRemuneracoes = motor.Consulta(string.Format(strSQL, emp.DBName));
 
-                while (!rsHolidays.NoFim())
+                while (!rsRemuneracoes.NoFim())
                 {
-                    ParCodigoDescricao remuneracao = new ParCodigoDescricao { Codigo = Convert.ToString(rsHolidays.Valor(0)), Descricao = Convert.ToString(rsHolidays.Valor(1)) };
+                    ParCodigoDescricao remuneracao = new ParCodigoDescricao { Codigo = Convert.ToString(rsRemuneracoes.Valor(0)), Descricao = Convert.ToString(rsRemuneracoes.Valor(1)) };
 
                     if (!remuneracoes.Any(l => l.Codigo == remuneracao.Codigo))
                     {
                         remuneracoes.Add(remuneracao);
                     }
 
-                    rsHolidays.Seguinte();
+                    rsRemuneracoes.Seguinte();
                 }
 
-                adicionados++;
-                progress(this, new ProgressChangedEventArgs((int)((adicionados * 100.0) / companies.Count), emp));
+                contador++;
+                progress(this, new ProgressChangedEventArgs((int)((contador * 100.0) / companies.Count), emp));
                 if (cancelArgs.Cancel) break;
             }
 

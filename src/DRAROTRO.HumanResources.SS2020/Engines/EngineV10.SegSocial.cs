@@ -21,7 +21,7 @@ namespace DRAROTRO.HumanResources.SS2020.Engines
 
             foreach (Company company in companies)
             {
-                ErpBS MotorLE = this.MotorLE(company.Codigo);
+                ErpBS motor = MotorLE(company.Codigo);
                 CheckCreateValorISSField(company.Codigo);
 
                 string sql = string.Format(@" SET NOCOUNT ON;
@@ -94,7 +94,7 @@ FROM #TMP T
 	  
 SET NOCOUNT OFF;
 SELECT * FROM #TMP", company.DBName, ano, mes, string.Join("','", ausencias.Select(a => (a ?? string.Empty).Replace("'", "''"))), (PPAAcertoFPA ? 1 : 0));
-                System.Data.Common.DbCommand cmd = MotorLE.DSO.BDAPL.CreateCommand();
+                System.Data.Common.DbCommand cmd = motor.DSO.BDAPL.CreateCommand();
                 cmd.CommandText = sql;
                 System.Data.Common.DbDataReader reader = cmd.ExecuteReader();
 
@@ -173,8 +173,8 @@ SELECT * FROM #TMP", company.DBName, ano, mes, string.Join("','", ausencias.Sele
 
             foreach (IGrouping<string, LinhaSS> linhasEmpresa in parameters.linhas.GroupBy(l => l.Empresa))
             {
-                ErpBS MotorLE = this.MotorLE(linhasEmpresa.Key);
-                MotorLE.IniciaTransaccao();
+                ErpBS motor = MotorLE(linhasEmpresa.Key);
+                motor.IniciaTransaccao();
 
                 try
                 {
@@ -201,12 +201,12 @@ SELECT * FROM #TMP", company.DBName, ano, mes, string.Join("','", ausencias.Sele
                                     DateTime DataUltDia = new DateTime(Int32.Parse(linha.DataRem.Substring(0, 4)), Int32.Parse(linha.DataRem.Substring(4, 2)), 1).AddMonths(-1);
                                     if (linha.Dias == linha.DiasPeriodoAnterior)
                                     {
-                                        RhpBECadastroSegSocial SegSocAntigo = MotorLE.RecursosHumanos.CadastroSegSocial.Edita(linha.Chave);
+                                        RhpBECadastroSegSocial SegSocAntigo = motor.RecursosHumanos.CadastroSegSocial.Edita(linha.Chave);
                                         SegSocAntigo.EstadoRegisto = EnumEstadoRegisto.erAlterado;
                                         SegSocAntigo.DataRemuneracao = DataUltDia.ToString("yyyyMM");
                                         linha.DataRem = DataUltDia.ToString("yyyyMM");
                                         linha.DiasPeriodoAnterior = 0;
-                                        MotorLE.RecursosHumanos.CadastroSegSocial.Actualiza(SegSocAntigo);
+                                        motor.RecursosHumanos.CadastroSegSocial.Actualiza(SegSocAntigo);
                                     }
                                     else
                                     {
@@ -220,7 +220,7 @@ SELECT * FROM #TMP", company.DBName, ano, mes, string.Join("','", ausencias.Sele
                                         Linhas.Add(novaLinha);
 
                                         linha.DiasPeriodoAnterior = 0;
-                                        RhpBECadastroSegSocial SegSocOld = MotorLE.RecursosHumanos.CadastroSegSocial.Edita(linha.Chave);
+                                        RhpBECadastroSegSocial SegSocOld = motor.RecursosHumanos.CadastroSegSocial.Edita(linha.Chave);
                                         SegSocOld.EstadoRegisto = EnumEstadoRegisto.erInserido;
                                         SegSocOld.DiasTrabalho = Convert.ToSingle(novaLinha.Dias);
                                         SegSocOld.DataRemuneracao = novaLinha.DataRem;
@@ -229,11 +229,11 @@ SELECT * FROM #TMP", company.DBName, ano, mes, string.Join("','", ausencias.Sele
                                         SegSocOld.ValorContribEmpresa = SegSocOld.ValorRem * (SegSocOld.TaxaEmpresa / 100);
                                         SegSocOld.ValorContribFuncionario = SegSocOld.ValorRem * (SegSocOld.TaxaFuncionario / 100);
                                         SegSocOld.ValorSeguros = 0;
-                                        MotorLE.RecursosHumanos.CadastroSegSocial.Actualiza(SegSocOld);
+                                        motor.RecursosHumanos.CadastroSegSocial.Actualiza(SegSocOld);
 
                                         novaLinha.Chave = SegSocOld.Chave;
 
-                                        SegSocOld = MotorLE.RecursosHumanos.CadastroSegSocial.Edita(linha.Chave);
+                                        SegSocOld = motor.RecursosHumanos.CadastroSegSocial.Edita(linha.Chave);
                                         SegSocOld.EstadoRegisto = EnumEstadoRegisto.erAlterado;
                                         SegSocOld.Chave = linha.Chave;
                                         SegSocOld.DiasTrabalho = Convert.ToSingle(linha.Dias);
@@ -241,21 +241,20 @@ SELECT * FROM #TMP", company.DBName, ano, mes, string.Join("','", ausencias.Sele
                                         SegSocOld.TaxaEmpresa = TaxaEmp;
                                         SegSocOld.ValorContribEmpresa = SegSocOld.ValorRem * (SegSocOld.TaxaEmpresa / 100);
                                         SegSocOld.ValorContribFuncionario = (SegSocOld.TaxaFuncionario / 100) * SegSocOld.ValorRem;
-                                        MotorLE.RecursosHumanos.CadastroSegSocial.Actualiza(SegSocOld);
+                                        motor.RecursosHumanos.CadastroSegSocial.Actualiza(SegSocOld);
                                     }
                                 }
 
                                 if (parameters.Limite30 && linha.ChaveZero > 0 && linha.DataRem == string.Format("{0:0000}{1:00}", parameters.Ano, parameters.Mes))
                                 {
-                                    RhpBECadastroSegSocial SegSocZero = MotorLE.RecursosHumanos.CadastroSegSocial.Edita(linha.ChaveZero);
+                                    RhpBECadastroSegSocial SegSocZero = motor.RecursosHumanos.CadastroSegSocial.Edita(linha.ChaveZero);
                                     double TotDias = Linhas.Where(r => r != linha && r.DataRem == linha.DataRem).Sum(r => r.Dias - r.DiasPeriodoAnterior);
                                     if (SegSocZero.DiasTrabalho + TotDias + linha.Dias > 30)
                                         linha.Dias = 30 - (TotDias + SegSocZero.DiasTrabalho);
                                 }
 
-                                RhpBECadastroSegSocial SegSoc = MotorLE.RecursosHumanos.CadastroSegSocial.Edita(linha.Chave);
-                                Single NovosDias = Convert.ToSingle(linha.Dias);
-                                SegSoc.DiasTrabalho = NovosDias;
+                                RhpBECadastroSegSocial SegSoc = motor.RecursosHumanos.CadastroSegSocial.Edita(linha.Chave);
+                                SegSoc.DiasTrabalho = Convert.ToSingle(linha.Dias);
                                 SegSoc.Editado = true;
                                 SegSoc.Chave = linha.Chave;
 
@@ -273,11 +272,11 @@ SELECT * FROM #TMP", company.DBName, ano, mes, string.Join("','", ausencias.Sele
                                 {
                                     RhpBECadastroSegSocial SegSocIsEP = null;
                                     Single DiasRetoma = 0;
-                                    if (MotorLE.DaValorUnico(string.Format(System.Globalization.CultureInfo.InvariantCulture,
+                                    if (motor.DaValorUnico(string.Format(System.Globalization.CultureInfo.InvariantCulture,
                                         "SELECT TOP 1 Chave FROM CadastroSegSocial WHERE NOME LIKE '{0}%' AND Funcionario = '{1}' AND MesMapa = '{2}' AND DataRemuneracao = '{3}' AND Natureza = 'P' AND TaxaEmpresa = 0 AND TaxaFuncionario = {4}"
                                     , designacao, linha.Funcionario?.Replace("'", "''"), SegSoc.MesMapa?.Replace("'", "''"), SegSoc.DataRemuneracao?.Replace("'", "''"), SegSoc.TaxaFuncionario)) is int chaveIsEP)
                                     {
-                                        SegSocIsEP = MotorLE.RecursosHumanos.CadastroSegSocial.Edita(chaveIsEP);
+                                        SegSocIsEP = motor.RecursosHumanos.CadastroSegSocial.Edita(chaveIsEP);
                                     }
                                     else
                                     {
@@ -299,7 +298,7 @@ SELECT * FROM #TMP", company.DBName, ano, mes, string.Join("','", ausencias.Sele
                                     SegSoc.ValorRem -= linha.ValorISEPTotal;
                                     SegSoc.ValorContribFuncionario = SegSoc.ValorRem * (SegSoc.TaxaFuncionario / 100);
 
-                                    MotorLE.RecursosHumanos.CadastroSegSocial.Actualiza(SegSocIsEP);
+                                    motor.RecursosHumanos.CadastroSegSocial.Actualiza(SegSocIsEP);
                                 }
                                 #endregion
 
@@ -308,13 +307,13 @@ SELECT * FROM #TMP", company.DBName, ano, mes, string.Join("','", ausencias.Sele
                                 else if (parameters.origem == OrigemLinha.ApoioFamilia && new DateTime(parameters.Ano, parameters.Mes, 1) >= new DateTime(2021, 12, 1) && !SegSoc.Nome.StartsWith(designacao))
                                     SegSoc.Nome = designacao + Strings.Left(SegSoc.Nome, 49);
 
-                                MotorLE.RecursosHumanos.CadastroSegSocial.Actualiza(SegSoc);
+                                motor.RecursosHumanos.CadastroSegSocial.Actualiza(SegSoc);
 
                             }
                             else if (parameters.AtualizaDiasRemuneracaoPrincipal && linha.ChaveZero > 0)
                             {
                                 //Atualiza a remuneração principal com os dias da Linha
-                                RhpBECadastroSegSocial SegSocZero = MotorLE.RecursosHumanos.CadastroSegSocial.Edita(linha.ChaveZero);
+                                RhpBECadastroSegSocial SegSocZero = motor.RecursosHumanos.CadastroSegSocial.Edita(linha.ChaveZero);
                                 if (SegSocZero.DiasTrabalho + (Single)linha.Dias > 30)
                                     linha.Dias = 30 - SegSocZero.DiasTrabalho;
 
@@ -323,7 +322,7 @@ SELECT * FROM #TMP", company.DBName, ano, mes, string.Join("','", ausencias.Sele
                                 SegSocZero.EstadoRegisto = EnumEstadoRegisto.erAlterado;
                                 if (SegSocZero.DiasTrabalho == 0)
                                     SegSocZero.Natureza = "6";
-                                MotorLE.RecursosHumanos.CadastroSegSocial.Actualiza(SegSocZero);
+                                motor.RecursosHumanos.CadastroSegSocial.Actualiza(SegSocZero);
                             }
                         }
 
@@ -341,73 +340,73 @@ SELECT * FROM #TMP", company.DBName, ano, mes, string.Join("','", ausencias.Sele
                         throw new OperationCanceledException();
                     }
 
-                    MotorLE.TerminaTransaccao();
+                    motor.TerminaTransaccao();
                 }
                 catch (Exception)
                 {
-                    MotorLE.DesfazTransaccao();
+                    motor.DesfazTransaccao();
                     throw;
                 }
             }
         }
         public override void ReplicaRemuneracao(Company source, IEnumerable<Company> targets, string remuneracao)
         {
-            ErpBS MotorSrc = MotorLE(source.Codigo);
+            ErpBS motorSource = MotorLE(source.Codigo);
 
-            RhpBERemuneracao rem = MotorSrc.RecursosHumanos.Remuneracoes.Edita(remuneracao);
+            RhpBERemuneracao rem = motorSource.RecursosHumanos.Remuneracoes.Edita(remuneracao);
 
             if (rem == null)
                 throw new ArgumentOutOfRangeException("Remuneração");
 
             rem.CamposUtil.RemoveTodos();
 
-            RhpBEDescontosRem descs = MotorSrc.RecursosHumanos.DescontosRem.ListaDescontosRemuneracao(remuneracao);
-            RhpBELimitesIsencaoRem lims = MotorSrc.RecursosHumanos.LimitesIsencaoRem.ListaLimitesIsencaoRem(remuneracao);
-            RhpBERemuneracoesIncidencia incs = MotorSrc.RecursosHumanos.RemuneracoesIncidencia.ListaRemuneracoesIncidencia(remuneracao);
+            RhpBEDescontosRem descs = motorSource.RecursosHumanos.DescontosRem.ListaDescontosRemuneracao(remuneracao);
+            RhpBELimitesIsencaoRem lims = motorSource.RecursosHumanos.LimitesIsencaoRem.ListaLimitesIsencaoRem(remuneracao);
+            RhpBERemuneracoesIncidencia incs = motorSource.RecursosHumanos.RemuneracoesIncidencia.ListaRemuneracoesIncidencia(remuneracao);
 
             List<Exception> errors = new List<Exception>();
 
             foreach (Company target in targets)
             {
-                ErpBS Motor = MotorLE(target.Codigo);
+                ErpBS motorTarget = MotorLE(target.Codigo);
 
-                Motor.IniciaTransaccao();
+                motorTarget.IniciaTransaccao();
 
                 try
                 {
-                    if (!Motor.RecursosHumanos.Remuneracoes.Existe(remuneracao))
+                    if (!motorTarget.RecursosHumanos.Remuneracoes.Existe(remuneracao))
                     {
                         rem.EmModoEdicao = false;
                         string msg = null;
-                        Motor.RecursosHumanos.Remuneracoes.Actualiza(rem, ref msg);
+                        motorTarget.RecursosHumanos.Remuneracoes.Actualiza(rem, ref msg);
 
                         foreach (RhpBEDescontoRem desc in descs)
                         {
                             desc.EmModoEdicao = false;
                             desc.CamposUtil.RemoveTodos();
-                            Motor.RecursosHumanos.DescontosRem.Actualiza(desc);
+                            motorTarget.RecursosHumanos.DescontosRem.Actualiza(desc);
                         }
 
                         foreach (RhpBELimiteIsencaoRem lim in lims)
                         {
                             lim.EmModoEdicao = false;
                             lim.CamposUtil.RemoveTodos();
-                            Motor.RecursosHumanos.LimitesIsencaoRem.Actualiza(lim);
+                            motorTarget.RecursosHumanos.LimitesIsencaoRem.Actualiza(lim);
                         }
 
                         foreach (RhpBERemuneracaoIncidencia inc in incs)
                         {
                             inc.EmModoEdicao = false;
                             inc.CamposUtil.RemoveTodos();
-                            Motor.RecursosHumanos.RemuneracoesIncidencia.Actualiza(inc);
+                            motorTarget.RecursosHumanos.RemuneracoesIncidencia.Actualiza(inc);
                         }
                     }
 
-                    Motor.TerminaTransaccao();
+                    motorTarget.TerminaTransaccao();
                 }
                 catch (Exception ex)
                 {
-                    Motor.DesfazTransaccao();
+                    motorTarget.DesfazTransaccao();
                     errors.Add(new Exception(string.Format("Erro ao replicar a remuneração para a empresa {0} : {1}"
                         , target.Codigo, ex.Message)));
                 }
@@ -418,53 +417,53 @@ SELECT * FROM #TMP", company.DBName, ano, mes, string.Join("','", ausencias.Sele
         }
         public override void ReplicaFalta(Company source, IEnumerable<Company> targets, string falta)
         {
-            ErpBS MotorSrc = MotorLE(source.Codigo);
+            ErpBS motorSource = MotorLE(source.Codigo);
 
-            RhpBEFalta flt = MotorSrc.RecursosHumanos.Faltas.Edita(falta);
+            RhpBEFalta flt = motorSource.RecursosHumanos.Faltas.Edita(falta);
 
             if (flt == null)
                 throw new ArgumentOutOfRangeException("Falta");
 
             flt.CamposUtil.RemoveTodos();
 
-            RhpBERemParciaisFalta remsParc = MotorSrc.RecursosHumanos.RemParciaisFalta.ListaRemuneracoesParciaisFalta(falta);
-            RhpBERemTotaisFalta remsTot = MotorSrc.RecursosHumanos.RemTotaisFalta.ListaRemuneracoesTotaisFalta(falta);
+            RhpBERemParciaisFalta remsParc = motorSource.RecursosHumanos.RemParciaisFalta.ListaRemuneracoesParciaisFalta(falta);
+            RhpBERemTotaisFalta remsTot = motorSource.RecursosHumanos.RemTotaisFalta.ListaRemuneracoesTotaisFalta(falta);
 
             List<Exception> errors = new List<Exception>();
 
             foreach (Company target in targets)
             {
-                ErpBS Motor = MotorLE(target.Codigo);
+                ErpBS motorTarget = MotorLE(target.Codigo);
 
-                Motor.IniciaTransaccao();
+                motorTarget.IniciaTransaccao();
 
                 try
                 {
-                    if (!Motor.RecursosHumanos.Faltas.Existe(falta))
+                    if (!motorTarget.RecursosHumanos.Faltas.Existe(falta))
                     {
                         flt.EmModoEdicao = false;
-                        Motor.RecursosHumanos.Faltas.Actualiza(flt);
+                        motorTarget.RecursosHumanos.Faltas.Actualiza(flt);
 
                         foreach (RhpBERemParcialFalta remParc in remsParc)
                         {
                             remParc.EmModoEdicao = false;
                             remParc.CamposUtil.RemoveTodos();
-                            Motor.RecursosHumanos.RemParciaisFalta.Actualiza(remParc);
+                            motorTarget.RecursosHumanos.RemParciaisFalta.Actualiza(remParc);
                         }
 
                         foreach (RhpBERemTotalFalta remTot in remsTot)
                         {
                             remTot.EmModoEdicao = false;
                             remTot.CamposUtil.RemoveTodos();
-                            Motor.RecursosHumanos.RemTotaisFalta.Actualiza(remTot);
+                            motorTarget.RecursosHumanos.RemTotaisFalta.Actualiza(remTot);
                         }
                     }
 
-                    Motor.TerminaTransaccao();
+                    motorTarget.TerminaTransaccao();
                 }
                 catch (Exception ex)
                 {
-                    Motor.DesfazTransaccao();
+                    motorTarget.DesfazTransaccao();
                     errors.Add(new Exception(string.Format("Erro ao replicar a falta para a empresa {0} : {1}."
                         , target.Codigo, ex.Message)));
                 }

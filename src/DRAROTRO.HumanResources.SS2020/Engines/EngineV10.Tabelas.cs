@@ -148,16 +148,16 @@ namespace DRAROTRO.HumanResources.SS2020.Engines
 
             var motor = MotorLE(company);
 
-            var x = motor.Consulta(query);
+            var registos = motor.Consulta(query);
 
-            while (!x.NoFim())
+            while (!registos.NoFim())
             {
                 result.Add(new ParCodigoDescricao
                 {
-                    Codigo = x.Valor(0),
-                    Descricao = x.Valor(1)
+                    Codigo = registos.Valor(0),
+                    Descricao = registos.Valor(1)
                 });
-                x.Seguinte();
+                registos.Seguinte();
             }
 
             return result;
@@ -171,16 +171,16 @@ namespace DRAROTRO.HumanResources.SS2020.Engines
 
             var motor = MotorLE(company);
 
-            var x = motor.Consulta(query);
+            var registos = motor.Consulta(query);
 
-            while (!x.NoFim())
+            while (!registos.NoFim())
             {
                 result.Add(new ParCodigoDescricao
                 {
-                    Codigo = x.Valor(0),
-                    Descricao = x.Valor(1)
+                    Codigo = registos.Valor(0),
+                    Descricao = registos.Valor(1)
                 });
-                x.Seguinte();
+                registos.Seguinte();
             }
 
             return result;
@@ -274,7 +274,7 @@ namespace DRAROTRO.HumanResources.SS2020.Engines
             DateTime dataEstado = parameters.DataEstado;
             bool podeCriarComProcessamentosPeriodo = parameters.PermiteCriarComProcessamentosPeriodo;
 
-            bool enTransaction = false;
+            bool emTransacao = false;
 
             try
             {
@@ -284,7 +284,7 @@ namespace DRAROTRO.HumanResources.SS2020.Engines
 
                 motor.IniciaTransaccao();
 
-                enTransaction = true;
+                emTransacao = true;
 
                 RhpBEAusenciaProFunc afuncBE = motor.RecursosHumanos.AusenciasProFunc.Edita(funcionario, tipoAusencia, dataInicio);
 
@@ -342,13 +342,13 @@ namespace DRAROTRO.HumanResources.SS2020.Engines
                         RhpBETipos.EnuTipoAusenciaProlongada.Doenca,
                         RhpBETipos.EnuTipoAusenciaProlongada.ProtecaoMaternidade))
                     {
-                        var ausenciaP = motor.RecursosHumanos.AusenciasProFaltas.ListaFaltasAusencia(tipoAusencia);
-                        foreach (RhpBEAusenciaProFalta ausencia in ausenciaP)
+                        var faltasAusencia = motor.RecursosHumanos.AusenciasProFaltas.ListaFaltasAusencia(tipoAusencia);
+                        foreach (RhpBEAusenciaProFalta faltaAusencia in faltasAusencia)
                         {
                             if (string.IsNullOrWhiteSpace(AprolBE.Falta))
-                                AprolBE.Falta = ausencia.Falta;
+                                AprolBE.Falta = faltaAusencia.Falta;
 
-                            if (motor.RecursosHumanos.Instrumentos.ExisteFaltasInjustificadas(funcionario, ausencia.Falta))
+                            if (motor.RecursosHumanos.Instrumentos.ExisteFaltasInjustificadas(funcionario, faltaAusencia.Falta))
                             {
                                 throw new Exception("A ausência não é válida porque tem associada uma falta que é utilizada como uma das faltas Injustificadas");
                             }
@@ -392,12 +392,12 @@ namespace DRAROTRO.HumanResources.SS2020.Engines
                     }
                 }
 
-                enTransaction = false;
+                emTransacao = false;
                 motor.TerminaTransaccao();
             }
             catch
             {
-                if (enTransaction)
+                if (emTransacao)
                     motor.DesfazTransaccao();
 
                 throw;
