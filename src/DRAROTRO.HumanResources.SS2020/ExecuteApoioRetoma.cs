@@ -157,18 +157,18 @@ namespace DRAROTRO.HumanResources.SS2020
             bool MicroPME = cmbReducaoSSEP.SelectedIndex == 0;
             bool empresaTurismoCultura = chkTurismo.Checked; 
             //Quebra Faturação
-            bool quebraFaturacaoIgualSup75 = (cmbQuebraFaturacao.SelectedIndex == 3);
+            bool quebraFaturacaoIgualSup75 = (cmbQuebraFaturacao.SelectedIndex == (int)PercentagemQuebraFaturacaoEnumeration.IgualOuSuperior75);
 
             //Atualiza
             using (ProgressForm pf = new ProgressForm((p, a) =>
             {
                 if (empresaTurismoCultura)
                 {
-                    var lstUpdateMarFevMai = dados.Where(d => d.Selected && (d.AnoRef * 100 + d.PeriodoRef) >= 202103 && (d.AnoRef * 100 + d.PeriodoRef) <= 202105).ToList();
-                    if (lstUpdateMarFevMai.Count > 0)
+                    var lstUpdateMarAbrMai = dados.Where(d => d.Selected && (d.AnoRef * 100 + d.PeriodoRef) >= 202103 && (d.AnoRef * 100 + d.PeriodoRef) <= 202105).ToList();
+                    if (lstUpdateMarAbrMai.Count > 0)
                     {
                         decimal PercPNT = quebraFaturacaoIgualSup75? 50 : 100;
-                        _context.Engine.AtualizaProcessamento(lstUpdateMarFevMai, true, PercPNT, p, a);
+                        _context.Engine.AtualizaProcessamento(lstUpdateMarAbrMai, true, PercPNT, p, a);
                     }
 
                     //Reset ProgressBar

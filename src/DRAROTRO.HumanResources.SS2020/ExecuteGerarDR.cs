@@ -36,14 +36,14 @@ namespace DRAROTRO.HumanResources.SS2020
 
             using (ProgressForm pf = new ProgressForm((p, a) =>
             {
-                GetLinhasGerarDR ccs = new GetLinhasGerarDR()
+                GetLinhasGerarDR parametros = new GetLinhasGerarDR()
                 {
                     Companies = _context.SelectedCompanies,
                     Ano = _context.Ano,
                     Mes = _context.Mes
                 };
 
-                procs = new BindingList<LinhaGerarDR>(_context.Engine.GetLinhasGerarDR(ccs, out avisos, p, a));
+                procs = new BindingList<LinhaGerarDR>(_context.Engine.GetLinhasGerarDR(parametros, out avisos, p, a));
             }))
             {
                 if (pf.ShowDialog(this) != System.Windows.Forms.DialogResult.OK)
@@ -119,13 +119,13 @@ namespace DRAROTRO.HumanResources.SS2020
 
         private void cmbPeriodo_SelectedIndexChanged(object sender, EventArgs e)
         {
-            ((XtraGrid)panel1).DataSource = null;
+            panel1.DataSource = null;
             this.dados = null;
         }
 
         private void button1_Click(object sender, EventArgs e)
         {
-            ((XtraGrid)panel1).ExportExcel();
+            panel1.ExportExcel();
         }
     }
 }

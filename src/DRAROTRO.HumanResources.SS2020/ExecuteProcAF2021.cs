@@ -150,8 +150,7 @@ namespace DRAROTRO.HumanResources.SS2020
 
             var aplicaLimites = true;
             var percSS = 50.0M;
-            var selectSS = cmbReducaoSSEP.SelectedIndex;
-            if (selectSS == 1) percSS = 0;
+            if (cmbReducaoSSEP.SelectedIndex == 1) percSS = 0;
 
             using (ProgressForm f = new ProgressForm((p, a) =>
             {

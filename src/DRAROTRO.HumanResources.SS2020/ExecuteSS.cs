@@ -63,17 +63,17 @@ namespace DRAROTRO.HumanResources.SS2020
         protected override void OnShown(EventArgs e)
         {
             base.OnShown(e);
-            List<ParCodigoDescricao> remuns = null;
+            List<ParCodigoDescricao> ausencias = null;
             using (ProgressForm dlg = new ProgressForm((p, a) =>
             {
-                remuns = _context.Engine.GetAusencias(_context.SelectedCompanies, p, a);
+                ausencias = _context.Engine.GetAusencias(_context.SelectedCompanies, p, a);
             }))
             {
                 if (dlg.ShowDialog(this) != DialogResult.OK)
                     throw dlg.ex;
             }
 
-            remuns.ForEach(i => cmbAusencias.Items.Add(i));
+            ausencias.ForEach(i => cmbAusencias.Items.Add(i));
         }
         private void btnActualiza_Click(object sender, EventArgs e)
         {

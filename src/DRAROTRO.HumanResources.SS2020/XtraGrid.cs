@@ -84,8 +84,7 @@ namespace DRAROTRO.HumanResources.SS2020
                 gridControl1.DataSource = value;
                 if (gridView1.Columns.Count > 0)
                 {
-                    var column = gridView1.Columns.ColumnByFieldName("Empresa");
-                    column?.Group();
+                    gridView1.Columns.ColumnByFieldName("Empresa")?.Group();
                     gridView1.Columns.ToList().ForEach(c => c.OptionsColumn.AllowEdit = !c.ReadOnly);
                     gridView1.ExpandAllGroups();
                 }

@@ -45,12 +45,12 @@ namespace DRAROTRO.HumanResources.SS2020.Pages
                                         _context.SelectedProduct.Versao);
 
             //valida o utilizador
-            ErpUser _erpUser = _context.Engine.ValidateLogin(txtUserName.Text,
-                                                            txtPassword.Text,
-                                                            chkWinAuth.Checked);
+            ErpUser erpUser = _context.Engine.ValidateLogin(txtUserName.Text,
+                                                           txtPassword.Text,
+                                                           chkWinAuth.Checked);
 
-            _context.UserName = _erpUser.Login;
-            _context.Password = _erpUser.Pwd;
+            _context.UserName = erpUser.Login;
+            _context.Password = erpUser.Pwd;
 
             return true;
         }
