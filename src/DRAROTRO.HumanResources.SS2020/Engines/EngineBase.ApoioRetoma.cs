@@ -16,10 +16,10 @@ namespace DRAROTRO.HumanResources.SS2020.Engines
             string result = string.Empty;
             StringBuilder sbAvisos = new StringBuilder();
             string firstCompany = parameters.Companies.FirstOrDefault()?.Codigo;
-            List<LinhaProcApoioRetoma> result2 = new List<LinhaProcApoioRetoma>();
+            List<LinhaProcApoioRetoma> linhas = new List<LinhaProcApoioRetoma>();
             LinhaProcApoioRetoma linha = null;
 
-            double percCompanyConst = 100.0 / (double)parameters.Companies.Count();
+            double percCompanyConst = 100.0 / parameters.Companies.Count();
             double totalProcessado = 0;
 
             StringBuilder sbLog = new StringBuilder(512);
@@ -89,7 +89,7 @@ WHERE M.Ano = {parameters.Ano} AND M.Origem IN (11,7,21) AND M.MesFiscal = {para
 
                 DataTable dt = GetData(company.Codigo, strSqlAtraso);
 
-                double percAtraso = percCompanyConst / (double)dt.Rows.Count;
+                double percAtraso = percCompanyConst / dt.Rows.Count;
                 double parcial = 0;
                 StringBuilder sbCalculo = new StringBuilder();
                 foreach (DataRow row in dt.Rows)
@@ -121,7 +121,7 @@ WHERE M.Ano = {parameters.Ano} AND M.Origem IN (11,7,21) AND M.MesFiscal = {para
                         RendMensal = Convert.ToDouble(row["RetribuicaoNormal"])
                     };
 
-                    result2.Add(linha);
+                    linhas.Add(linha);
 
                     if (linha.AnoRef * 100 + linha.PeriodoRef <= 202009)
                     {
@@ -261,10 +261,10 @@ WHERE M.Ano = {parameters.Ano} AND M.Origem IN (11,7,21) AND M.MesFiscal = {para
 
                         if (parameters.FixFev28)
                         {
-                            String used;
-                            linha.Duracao = Extensions.FixDuracaoFev(row["FaltaInicial"], row["FaltaFinal"], linha.Duracao, out used);
-                            if (!string.IsNullOrWhiteSpace(used))
-                                sbLog.AppendLine(used);
+                            String notaFev28;
+                            linha.Duracao = Extensions.FixDuracaoFev(row["FaltaInicial"], row["FaltaFinal"], linha.Duracao, out notaFev28);
+                            if (!string.IsNullOrWhiteSpace(notaFev28))
+                                sbLog.AppendLine(notaFev28);
                         }
 
                         if (parameters.PropLimHorasCompleto)
@@ -296,10 +296,10 @@ WHERE M.Ano = {parameters.Ano} AND M.Origem IN (11,7,21) AND M.MesFiscal = {para
                     linha.RetribHorasTrab = (linha.RetribNormal * (1 - linha.PercLayoff));
                     sbLog.AppendLine($"Vencimento de horas trabalhadas = Retribuição normal * % tempo trabalhado = {linha.RetribNormal:C2} * {(1 - linha.PercLayoff):P} = {linha.RetribHorasTrab:C2}");
 
-                    double valor_perc = (linha.RetribNormal * linha.PercLayoff * frac.ToDouble());
-                    sbLog.AppendLine($"Valor correspondente a {frac.ToString()} das horas não trabalhadas = Retribuição normal * % lay-off * fração de horas trabalhadas = {linha.RetribNormal:C2} * {linha.PercLayoff:P} * {frac.ToString()} = {valor_perc:C2}");
-                    linha.CompensacaoRetributiva = Math.Min(valor_perc, limit3Rmmg);
-                    sbLog.AppendLine($"Compensação retributiva = Valor correspondente a {frac.ToString()} das horas não trabalhadas até ao máximo de 3 RMMG = Menor de {valor_perc:C2} e {limit3Rmmg:C2} = {linha.CompensacaoRetributiva:C2}");
+                    double valorPerc = (linha.RetribNormal * linha.PercLayoff * frac.ToDouble());
+                    sbLog.AppendLine($"Valor correspondente a {frac.ToString()} das horas não trabalhadas = Retribuição normal * % lay-off * fração de horas trabalhadas = {linha.RetribNormal:C2} * {linha.PercLayoff:P} * {frac.ToString()} = {valorPerc:C2}");
+                    linha.CompensacaoRetributiva = Math.Min(valorPerc, limit3Rmmg);
+                    sbLog.AppendLine($"Compensação retributiva = Valor correspondente a {frac.ToString()} das horas não trabalhadas até ao máximo de 3 RMMG = Menor de {valorPerc:C2} e {limit3Rmmg:C2} = {linha.CompensacaoRetributiva:C2}");
                     var sum0 = linha.RetribHorasTrab + linha.CompensacaoRetributiva;
                     sbLog.AppendLine($"Valor total de horas trabalhadas + compensação horas não trabalhadas = {linha.RetribHorasTrab:C2} + {linha.CompensacaoRetributiva:C2} = {sum0:C2}");
                     double compEmpLimited = 0;
@@ -367,7 +367,7 @@ WHERE M.Ano = {parameters.Ano} AND M.Origem IN (11,7,21) AND M.MesFiscal = {para
 
             avisos = sbAvisos.ToString();
 
-            return result2;
+            return linhas;
         }
 
         private void RecalculaLinhaParcial(Company company, LinhaProcLayoff linha, DateTime DataInicioAus, DateTime DataFimAus, string ausencia, out double horasMes, out double horasFalta)
@@ -377,7 +377,7 @@ WHERE M.Ano = {parameters.Ano} AND M.Origem IN (11,7,21) AND M.MesFiscal = {para
 
         private void RecalculaLinhaParcialInterno(Company company, string Funcionario, int AnoRef, int PeriodoRef, int NumProc, DateTime DataInicioAus, DateTime DataFimAus, string ausencia, out double horasMes, out double horasFalta)
         {
-            string str = $@"
+            string query = $@"
 DECLARE @Ano INT;           SET @Ano = {AnoRef};
 DECLARE @Mes INT;           SET @Mes = {PeriodoRef};
 DECLARE @Func NVARCHAR(50); SET @Func = '{Funcionario?.Replace("'", "''")}';
@@ -404,7 +404,7 @@ BEGIN
 	SET @Data = DATEADD(DAY, 1, @Data)
 END
 SELECT HorasMes = @Horas, HorasFalta = @HorasFalta ";
-            DataTable dt = GetData(company.Codigo, str);
+            DataTable dt = GetData(company.Codigo, query);
             DataRow row = dt.Rows[0];
             horasMes = Convert.ToDouble(row[0]);
             horasFalta = Convert.ToDouble(row[1]);

@@ -86,7 +86,7 @@ namespace DRAROTRO.HumanResources.SS2020.Engines
                                         SelectionRange mesPrimeiro = new SelectionRange(movimento.DataInicial, movimento.DataInicial.EndOfMonth());
                                         SelectionRange mesSegundo = movimento.DataInicial.Month != movimento.DataFinal.Month ? new SelectionRange(movimento.DataFinal.FirstDayOfMonth(), movimento.DataFinal) : null;
 
-                                        var diasPrimeiro = System.Convert.ToInt32(mesPrimeiro.Start.DaDuracaoPeriodo30(mesPrimeiro.End));
+                                        var diasPrimeiro = mesPrimeiro.Start.DaDuracaoPeriodo30(mesPrimeiro.End);
                                         var diasSegundo = mesSegundo?.Start.DaDuracaoPeriodo30(mesSegundo.End) ?? 0;
 
                                         var frPrimeiro = (decimal)diasPrimeiro / 30;

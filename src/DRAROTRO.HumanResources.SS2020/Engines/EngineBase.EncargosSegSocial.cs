@@ -88,8 +88,7 @@ AND M.Ano = {0} AND M.MesFiscal = {1}", year, month));
             var mesCBL = string.Format("{0:0000}{1:00}", parameters.DataDRI.Year, parameters.DataDRI.Month);
 
             //Agrupa movimentos por empresa:
-            var empresasGroup = parameters.Movimentos.GroupBy(m => m.Empresa);
-            foreach (var empresaLinhas in empresasGroup)
+            foreach (var empresaLinhas in parameters.Movimentos.GroupBy(m => m.Empresa))
             {
                 var company = new Company()
                 {
@@ -98,8 +97,7 @@ AND M.Ano = {0} AND M.MesFiscal = {1}", year, month));
 
                 try
                 {
-                    var funcGroup = empresaLinhas.GroupBy(m => m.Funcionario);
-                    foreach (var funcLinhas in funcGroup)
+                    foreach (var funcLinhas in empresaLinhas.GroupBy(m => m.Funcionario))
                     {
                         try
                         {

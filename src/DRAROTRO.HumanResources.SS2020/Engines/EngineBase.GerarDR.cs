@@ -141,7 +141,7 @@ WHERE CS.TaxaEmpresa < T.TaxaReduzida AND Nome LIKE '¶%'";
             var errors = new StringBuilder();
 
             int totalErrors = 0;
-            var dr1403Size = 100 / (double)(companies.Count());
+            var percentagePerCompany = 100 / (double)(companies.Count());
             var totalPercentage = 0.0;
 
             foreach (var company in companies)
@@ -156,7 +156,7 @@ WHERE CS.TaxaEmpresa < T.TaxaReduzida AND Nome LIKE '¶%'";
                     errors.AppendLine(string.Format("{0} - Erro ao efetuar nome do funcionário: {1}.", company.Codigo, e.Message));
                     totalErrors++;
                 }
-                totalPercentage += dr1403Size;
+                totalPercentage += percentagePerCompany;
                 progress?.Invoke(this, new ProgressChangedEventArgs((int)totalPercentage, company.Codigo));
                 if (cancelArgs?.Cancel == true)
                     throw new OperationCanceledException();

@@ -117,10 +117,10 @@ WHERE M.CalculoDiferidoActivo = 0 AND M.Ano = @Ano AND M.MesFiscal = @Mes AND FL
             query += " ORDER BY Funcionario ";
 
 
-            var countCompanys = parameters.Companies.Count();
+            var countCompanies = parameters.Companies.Count();
             var iCompany = 0;
 
-            var refPercentagemAtual = (decimal)100 / countCompanys;
+            var refPercentagemAtual = (decimal)100 / countCompanies;
 
             var sbAvisos = new StringBuilder();
 
@@ -129,8 +129,7 @@ WHERE M.CalculoDiferidoActivo = 0 AND M.Ano = @Ano AND M.MesFiscal = @Mes AND FL
                 try
                 {
 
-                    String query2 = String.Format(query, parameters.Ano, parameters.Mes, parameters.AgruparSubsidios ? 1 : 0, string.Join("','", parameters.Ausencias.Select(x => (x ?? "").Replace("'", "''"))));
-                    var dataTable = this.GetData(company.Codigo, query2);
+                    var dataTable = this.GetData(company.Codigo, String.Format(query, parameters.Ano, parameters.Mes, parameters.AgruparSubsidios ? 1 : 0, string.Join("','", parameters.Ausencias.Select(x => (x ?? "").Replace("'", "''")))));
                     var rowsCount = dataTable.Rows.Count;
                     int row = 0;
                     foreach (DataRow r in dataTable.Rows)
@@ -162,12 +161,12 @@ WHERE M.CalculoDiferidoActivo = 0 AND M.Ano = @Ano AND M.MesFiscal = @Mes AND FL
                         if (parameters.MostrarApenasComValorSujeito == false || l.ValorSujeito != 0)
                         {
                             l.Duracao = l.DataInicial.Date.DaDuracaoPeriodo30(l.DataFinal.Date);
-                            l.Fracao = (decimal)l.Duracao / 30.0M;
+                            l.Fracao = l.Duracao / 30.0M;
                             l.ValorSujeitoReducao = (decimal)((Double)(l.ValorSujeito * l.Fracao)).Arredonda(2);
                             l.PercEncargoReduz = (decimal)((Double)(l.PercEncargoAtual - (l.PercEncargoAtual * parameters.Percentagem / 100))).Arredonda(1);
                             l.ValorEncargoReduz = (decimal)((Double)(l.ValorSujeitoReducao * l.PercEncargoReduz / 100M)).Arredonda(2);
                             l.ValorEncargoNormal = (decimal)((Double)((l.ValorSujeito - l.ValorSujeitoReducao) * l.PercEncargoAtual / 100M)).Arredonda(2);
-                            l.NovoEncargoTotal = (decimal)(l.ValorEncargoNormal + l.ValorEncargoReduz);
+                            l.NovoEncargoTotal = l.ValorEncargoNormal + l.ValorEncargoReduz;
 
                             int origem = Convert.ToInt32(r["Origem"]);
                             if ((l.Natureza == "P") && (new DateTime(l.AnoRef, l.MesRef,1) < new DateTime(parameters.Ano, parameters.Mes, 1)))
@@ -396,10 +395,10 @@ GROUP By TaxaEmpresa, TaxaNormal, TaxaFuncionario
 ";
             var result = new List<LinhaGerarDR>();
 
-            var countCompanys = parameters.Companies.Count();
+            var countCompanies = parameters.Companies.Count();
 
             decimal percentagemAtual = 0;
-            var refPercentagemAtual = (decimal)100 / countCompanys;
+            var refPercentagemAtual = (decimal)100 / countCompanies;
 
             var sbAvisos = new StringBuilder();
 
@@ -407,8 +406,7 @@ GROUP By TaxaEmpresa, TaxaNormal, TaxaFuncionario
             {
                 try
                 {
-                    String query2 = String.Format(query, parameters.Ano, parameters.Mes);
-                    var dataTable = this.GetData(company.Codigo, query2);
+                    var dataTable = this.GetData(company.Codigo, String.Format(query, parameters.Ano, parameters.Mes));
 
                     foreach (DataRow r in dataTable.Rows)
                     {

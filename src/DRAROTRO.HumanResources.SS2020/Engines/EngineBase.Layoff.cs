@@ -279,7 +279,7 @@ WHERE M.Ano = {ano} AND M.Origem IN (11,7,21) AND M.MesFiscal = {mes} AND M.Ause
 									}
 								}
 								// Get Duração of ausencia
-								plAtual.Duracao = Extensions.FixDuracao(plAtual.AnoRef, plAtual.PeriodoRef, (int)Math.Min(30, ((fimFaltas - inicioFaltas).Duration()).Days + 1));
+								plAtual.Duracao = Extensions.FixDuracao(plAtual.AnoRef, plAtual.PeriodoRef, Math.Min(30, ((fimFaltas - inicioFaltas).Duration()).Days + 1));
 							}
 						}
 						else
@@ -290,11 +290,11 @@ WHERE M.Ano = {ano} AND M.Origem IN (11,7,21) AND M.MesFiscal = {mes} AND M.Ause
 								plAtual.Notas += $"Coeficiente horário parcial vs completo {plAtual.PercHorario:0.###} = {horasHorario:0.###}h horário / {horasIRT}h IRT\n";
 							}
 							// recalcular a duração com a tabela de dias de período fixo
-							double diasCalculados = 0.0, diasSemanaCalculados = 0.0;
-							RecalculaLinhaParcial(company, plAtual, Convert.ToDateTime(row["DataInicial"]), Convert.ToDateTime(row["DataFinal"]), Convert.ToString(row["Ausencia"]), out diasCalculados, out diasSemanaCalculados);
-							plAtual.DiasPeriodo = diasCalculados / 6.0;
+							double horasMes = 0.0, horasFalta = 0.0;
+							RecalculaLinhaParcial(company, plAtual, Convert.ToDateTime(row["DataInicial"]), Convert.ToDateTime(row["DataFinal"]), Convert.ToString(row["Ausencia"]), out horasMes, out horasFalta);
+							plAtual.DiasPeriodo = horasMes / 6.0;
 							plAtual.RMMG = plAtual.RMMG * plAtual.PercHorario;
-							plAtual.Duracao = Extensions.FixDuracao(plAtual.AnoRef, plAtual.PeriodoRef, Math.Round(diasSemanaCalculados / 6.0, 2, MidpointRounding.AwayFromZero));
+							plAtual.Duracao = Extensions.FixDuracao(plAtual.AnoRef, plAtual.PeriodoRef, Math.Round(horasFalta / 6.0, 2, MidpointRounding.AwayFromZero));
 						}
 
 						// calcular o valor retributivo período
@@ -303,16 +303,16 @@ WHERE M.Ano = {ano} AND M.Origem IN (11,7,21) AND M.MesFiscal = {mes} AND M.Ause
 						plAtual.RetribParcial = plAtual.RetribNormal * (1.0 - plAtual.PercLayoff);
 
 						double doisTercos = 2.0 / 3.0 * plAtual.RetribNormal;
-						double rmmg3dias = (parciaisUsaRegraSS && (plAtual.RMMG > Convert.ToDouble(row["RetribuicaoNormal"]))) ? plAtual.RetribNormal : ((plAtual.RMMG / plAtual.DiasPeriodo) * plAtual.Duracao);
-						double minimoRmmg = rmmg3dias * 3;
-						plAtual.RetribMin = Math.Max(Math.Min(doisTercos, minimoRmmg), rmmg3dias);
+						double rmmgPeriodo = (parciaisUsaRegraSS && (plAtual.RMMG > Convert.ToDouble(row["RetribuicaoNormal"]))) ? plAtual.RetribNormal : ((plAtual.RMMG / plAtual.DiasPeriodo) * plAtual.Duracao);
+						double minimoRmmg = rmmgPeriodo * 3;
+						plAtual.RetribMin = Math.Max(Math.Min(doisTercos, minimoRmmg), rmmgPeriodo);
 						plAtual.Notas += $"Retribuição normal dia/período = Soma remunerações período {Convert.ToDouble(row["RetribuicaoNormal"])} / {plAtual.DiasPeriodo:0.##} dias período x {plAtual.Duracao:0.##} dias ausência\n " +
 								$"Retribuição parcial/período = Retribuição normal período * {1 - plAtual.PercLayoff:P} trabalho\n" +
 								$"2/3 Remuneração normal no período = {doisTercos:0.##}\n" +
 								$"RMMG/período = {plAtual.RMMG:0.##} RMMG/{plAtual.DiasPeriodo:0.##} dias período x {plAtual.Duracao:0.##} dias\n";
 						if (parciaisUsaRegraSS && (plAtual.RMMG > Convert.ToDouble(row["RetribuicaoNormal"])))
 						{
-							plAtual.Notas += $"Limite mínimo {rmmg3dias:0.##} = considera retribuição normal por ser inferior ao RMMG.\n";
+							plAtual.Notas += $"Limite mínimo {rmmgPeriodo:0.##} = considera retribuição normal por ser inferior ao RMMG.\n";
 						}
 						else
 						{
@@ -357,9 +357,9 @@ WHERE M.Ano = {ano} AND M.Origem IN (11,7,21) AND M.MesFiscal = {mes} AND M.Ause
 
 
 						double doisTercos = 2.0 / 3.0 * plAtual.RetribNormal;
-						double rmmg3dias = (plAtual.RMMG / plAtual.DiasPeriodo) * plAtual.Duracao;
-						double minimoRmmg = rmmg3dias * 3;
-						plAtual.RetribMin = Math.Max(Math.Min(doisTercos, minimoRmmg), rmmg3dias);
+						double rmmgPeriodo = (plAtual.RMMG / plAtual.DiasPeriodo) * plAtual.Duracao;
+						double minimoRmmg = rmmgPeriodo * 3;
+						plAtual.RetribMin = Math.Max(Math.Min(doisTercos, minimoRmmg), rmmgPeriodo);
 						plAtual.Notas += $"Retribuição normal dia/período = Soma remunerações período {Convert.ToDouble(row["RetribuicaoNormal"])} / {plAtual.DiasPeriodo} dias período x {plAtual.Duracao} dias ausência\n " +
 								$"Retribuição parcial/período = Retribuição normal período * {1 - plAtual.PercLayoff:P} trabalho\n" +
 								$"2/3 Remuneração normal no período = {doisTercos:0.##}\n" +

@@ -173,8 +173,7 @@ SELECT * FROM #TMPIS WHERE CodMov IN ('{{0}}') ";
             {
                 try
                 {
-                    string consulta = string.Format(query, JoinSqlList(parameters.Remuneracoes), parameters.Ano, parameters.Mes, JoinSqlList(parameters.Ausencias), parameters.AgruparSubsidios ? 1 : 0);
-                    var dt = GetData(company.Codigo, consulta);
+                    var dt = GetData(company.Codigo, string.Format(query, JoinSqlList(parameters.Remuneracoes), parameters.Ano, parameters.Mes, JoinSqlList(parameters.Ausencias), parameters.AgruparSubsidios ? 1 : 0));
 
                     int total = dt.Rows.Count;
                     int j = 0;
@@ -247,7 +246,7 @@ SELECT * FROM #TMPIS WHERE CodMov IN ('{{0}}') ";
                             bool calculoDiferidoActivo = Convert.ToBoolean(dr["CalculoDiferidoActivo"]);
                             int origem = Convert.ToInt32(dr["Origem"]);
 
-                            if (linha.Natureza == "P" && (new DateTime((int)linha.AnoRef, (int)linha.MesRef, 1)) < (new DateTime(parameters.Ano, parameters.Mes, 1)) && (origem == 2 || origem == 1))
+                            if (linha.Natureza == "P" && (new DateTime(linha.AnoRef, linha.MesRef, 1)) < (new DateTime(parameters.Ano, parameters.Mes, 1)) && (origem == 2 || origem == 1))
                                 linha.Natureza = "6";
                             
                             if ((bool)dr["TemDesconto"])

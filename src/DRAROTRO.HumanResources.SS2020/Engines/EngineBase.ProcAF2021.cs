@@ -179,8 +179,7 @@ ORDER BY M.Funcionario, M.AnoReferencia, M.PeriodoReferencia
                         columnsToAdd = ", CDU_RN122020 = ISNULL(F.CDU_RN122020, 0) ";
                     }
                 }
-                var q = string.Format(query, company.DBName, Ano, mes, string.Join("','", ausencias.Select(a => a?.Replace("'", "''"))), columnsToAdd);
-                var dtProc = GetData(company.Codigo, q);
+                var dtProc = GetData(company.Codigo, string.Format(query, company.DBName, Ano, mes, string.Join("','", ausencias.Select(a => a?.Replace("'", "''"))), columnsToAdd));
 
                 foreach (DataRow row in dtProc.Rows)
                 {
@@ -354,11 +353,11 @@ ORDER BY M.Funcionario, M.AnoReferencia, M.PeriodoReferencia
                     {
                         if (fixFev28)
                         {
-                            string error;
-                            item.Duracao = Extensions.FixDuracaoFev(row["FaltaInicial"], row["FaltaFinal"], item.Duracao, out error);
-                            if (!string.IsNullOrWhiteSpace(error))
+                            string notaFev28;
+                            item.Duracao = Extensions.FixDuracaoFev(row["FaltaInicial"], row["FaltaFinal"], item.Duracao, out notaFev28);
+                            if (!string.IsNullOrWhiteSpace(notaFev28))
                             {
-                                item.Notas += error;
+                                item.Notas += notaFev28;
                             }
                         }
 
