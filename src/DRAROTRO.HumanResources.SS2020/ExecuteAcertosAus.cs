@@ -64,12 +64,12 @@ namespace DRAROTRO.HumanResources.SS2020
         protected override void OnShown(EventArgs e)
         {
             base.OnShown(e);
-            List<ParCodigoDescricao> ausencias = default(List<ParCodigoDescricao>);
-            using (var pf = new ProgressForm(new Action<ProgressChangedEventHandler, CancelEventArgs>(
+            List<ParCodigoDescricao> ausencias = null;
+            using (var pf = new ProgressForm(
                 (p, a) =>
                 {
                     ausencias = _context.Engine.GetAusencias(_context.SelectedCompanies, p, a);
-                })))
+                }))
             {
                 if (pf.ShowDialog(this) != DialogResult.OK)
                     throw pf.ex;
@@ -99,7 +99,7 @@ namespace DRAROTRO.HumanResources.SS2020
 
             var avisos = string.Empty;
             IEnumerable<ILinhaProcessamento> linhas = null;
-            using (var pf = new ProgressForm(new Action<ProgressChangedEventHandler, CancelEventArgs>(
+            using (var pf = new ProgressForm(
                 (p, a) =>
                 {
                     if (cmbCenario.SelectedIndex == 0)
@@ -131,7 +131,7 @@ namespace DRAROTRO.HumanResources.SS2020
                             out avisos)
                             .Where(l => l.Tipo == LinhaProcLayoff.eTipoRemuneracao.Compensação);
                     }
-                })))
+                }))
             {
                 if (pf.ShowDialog(this) != DialogResult.OK)
                     throw pf.ex;
@@ -219,7 +219,7 @@ namespace DRAROTRO.HumanResources.SS2020
                 Application.ProductName, MessageBoxButtons.OKCancel, MessageBoxIcon.Question) != DialogResult.OK)
                 return;
 
-            using (var pf = new ProgressForm(new Action<ProgressChangedEventHandler, CancelEventArgs>(
+            using (var pf = new ProgressForm(
                    (p, a) =>
                    {
                        int i = 0;
@@ -255,7 +255,7 @@ namespace DRAROTRO.HumanResources.SS2020
                            if (a.Cancel)
                                break;
                        }
-                   })))
+                   }))
             {
                 if (pf.ShowDialog(this) != DialogResult.OK)
                     throw pf.ex;
@@ -265,7 +265,7 @@ namespace DRAROTRO.HumanResources.SS2020
             btnActualiza_Click(btnActualiza, new EventArgs());
         }
 
-        private void cmbPeriodo_SelectedIndexChanged(object sender, EventArgs e)
+        private void cmbAusencias_SelectedIndexChanged(object sender, EventArgs e)
         {
             panel1.DataSource = null;
             dados = null;
@@ -276,18 +276,18 @@ namespace DRAROTRO.HumanResources.SS2020
             numericUpDownDiferencas.Enabled = ((CheckBox)sender).Checked;
         }
 
-        private void chkUsaMesmaRem_CheckedChanged(object sender, EventArgs e)
+        private void chkUsaNovaRem_CheckedChanged(object sender, EventArgs e)
         {
             cmbRemuneracoes.Enabled = ((CheckBox)sender).Checked;
             if (cmbRemuneracoes.Enabled && cmbRemuneracoes.DataSource == null)
             {
-                List<ParCodigoDescricao> remuneracoes = default(List<ParCodigoDescricao>);
+                List<ParCodigoDescricao> remuneracoes = null;
 
-                using (var pf = new ProgressForm(new Action<ProgressChangedEventHandler, CancelEventArgs>(
+                using (var pf = new ProgressForm(
                    (p, a) =>
                    {
                        remuneracoes = _context.Engine.GetRemuneracoes(_context.SelectedCompanies, false, p, a);
-                   })))
+                   }))
                 {
                     if (pf.ShowDialog(this) != DialogResult.OK)
                         throw pf.ex;
@@ -393,7 +393,7 @@ namespace DRAROTRO.HumanResources.SS2020
             this.cmbAusencias.Name = "cmbAusencias";
             this.cmbAusencias.Size = new Size(259, 21);
             this.cmbAusencias.TabIndex = 4;
-            this.cmbAusencias.SelectedIndexChanged += new EventHandler(this.cmbPeriodo_SelectedIndexChanged);
+            this.cmbAusencias.SelectedIndexChanged += new EventHandler(this.cmbAusencias_SelectedIndexChanged);
             // 
             // btnActualiza
             // 
@@ -534,7 +534,7 @@ namespace DRAROTRO.HumanResources.SS2020
             this.chkUsaNovaRem.TabIndex = 30;
             this.chkUsaNovaRem.Text = "Usar nova remuneração :";
             this.chkUsaNovaRem.UseVisualStyleBackColor = true;
-            this.chkUsaNovaRem.CheckedChanged += new EventHandler(this.chkUsaMesmaRem_CheckedChanged);
+            this.chkUsaNovaRem.CheckedChanged += new EventHandler(this.chkUsaNovaRem_CheckedChanged);
             // 
             // panel1
             // 

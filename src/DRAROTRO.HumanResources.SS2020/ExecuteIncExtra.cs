@@ -102,11 +102,11 @@ namespace DRAROTRO.HumanResources.SS2020
                     PPAAcertos = chkPPAAcertosDRI.Checked
                 };
 
-                string integrity;
-                dados = _context.Engine.GetLinhasIsentarIncExtra(parameters, out integrity, p, a);
-                if (!string.IsNullOrWhiteSpace(integrity))
+                string avisos;
+                dados = _context.Engine.GetLinhasIsentarIncExtra(parameters, out avisos, p, a);
+                if (!string.IsNullOrWhiteSpace(avisos))
                 {
-                    System.Windows.Forms.MessageBox.Show(this, integrity, "Ocorreram erros ao ler dados.", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    System.Windows.Forms.MessageBox.Show(this, avisos, "Ocorreram erros ao ler dados.", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 }
             }))
             {
