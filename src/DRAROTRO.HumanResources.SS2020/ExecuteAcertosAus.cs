@@ -228,7 +228,7 @@ namespace DRAROTRO.HumanResources.SS2020
                            var empresa = new Company { Codigo = linhasPorEmpresa.Key };
                            foreach (var linha in linhasPorEmpresa)
                            {
-                               var par = new CreateMonthyChangesParameters
+                               var par = new CreateMonthlyChangesParameters
                                {
                                    Linha = linha,
                                    Remuneracao = chkUsaNovaRem.Checked ? remuneracao.Codigo : linha.Remuneracao,

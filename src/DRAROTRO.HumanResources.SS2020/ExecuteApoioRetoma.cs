@@ -92,7 +92,7 @@ namespace DRAROTRO.HumanResources.SS2020
                     PercentagemQuebraFaturacao = (PercentagemQuebraFaturacaoEnumeration)Enum.ToObject(typeof(PercentagemQuebraFaturacaoEnumeration), cmbQuebraFaturacao.SelectedIndex),
                     FixFev28 = this.chkFixFev28.Checked
                 };
-                procs = new BindingList<LinhaProcApoioRetoma>(_context.Engine.GetLinhasApoioRetorma(param, p, a, out avisos));
+                procs = new BindingList<LinhaProcApoioRetoma>(_context.Engine.GetLinhasApoioRetoma(param, p, a, out avisos));
             }))
             {
                 if (pf.ShowDialog(this) != DialogResult.OK)

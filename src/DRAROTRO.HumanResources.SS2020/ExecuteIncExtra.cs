@@ -24,7 +24,7 @@ namespace DRAROTRO.HumanResources.SS2020
         private CheckComboBox.CheckedComboBox cmbAusencias;
         private Label lblAusencias;
         private ComboBox cmbOperação;
-        private Label lblsencaoAplicar;
+        private Label lblIsencaoAplicar;
         private CheckBox chkAgrupaSubsidios;
         private CheckBox chkMostraApenasComValorSujeito;
         private CheckBox chkPPAAcertosDRI;
@@ -224,7 +224,7 @@ namespace DRAROTRO.HumanResources.SS2020
             this.btnClose = new System.Windows.Forms.Button();
             this.lblAusencias = new System.Windows.Forms.Label();
             this.cmbOperação = new System.Windows.Forms.ComboBox();
-            this.lblsencaoAplicar = new System.Windows.Forms.Label();
+            this.lblIsencaoAplicar = new System.Windows.Forms.Label();
             this.chkAgrupaSubsidios = new System.Windows.Forms.CheckBox();
             this.chkMostraApenasComValorSujeito = new System.Windows.Forms.CheckBox();
             this.cmbAusencias = new DRAROTRO.HumanResources.SS2020.CheckComboBox.CheckedComboBox();
@@ -318,14 +318,14 @@ namespace DRAROTRO.HumanResources.SS2020
             this.cmbOperação.TabIndex = 3;
             this.cmbOperação.SelectedIndexChanged += new System.EventHandler(this.cmbOperação_SelectedIndexChanged);
             // 
-            // lblsencaoAplicar
+            // lblIsencaoAplicar
             // 
-            this.lblsencaoAplicar.AutoSize = true;
-            this.lblsencaoAplicar.Location = new System.Drawing.Point(12, 39);
-            this.lblsencaoAplicar.Name = "lblsencaoAplicar";
-            this.lblsencaoAplicar.Size = new System.Drawing.Size(92, 13);
-            this.lblsencaoAplicar.TabIndex = 2;
-            this.lblsencaoAplicar.Text = "Isenção a aplicar:";
+            this.lblIsencaoAplicar.AutoSize = true;
+            this.lblIsencaoAplicar.Location = new System.Drawing.Point(12, 39);
+            this.lblIsencaoAplicar.Name = "lblIsencaoAplicar";
+            this.lblIsencaoAplicar.Size = new System.Drawing.Size(92, 13);
+            this.lblIsencaoAplicar.TabIndex = 2;
+            this.lblIsencaoAplicar.Text = "Isenção a aplicar:";
             // 
             // chkAgrupaSubsidios
             // 
@@ -397,7 +397,7 @@ namespace DRAROTRO.HumanResources.SS2020
             this.Controls.Add(this.chkPPAAcertosDRI);
             this.Controls.Add(this.chkMostraApenasComValorSujeito);
             this.Controls.Add(this.chkAgrupaSubsidios);
-            this.Controls.Add(this.lblsencaoAplicar);
+            this.Controls.Add(this.lblIsencaoAplicar);
             this.Controls.Add(this.cmbOperação);
             this.Controls.Add(this.cmbAusencias);
             this.Controls.Add(this.lblAusencias);

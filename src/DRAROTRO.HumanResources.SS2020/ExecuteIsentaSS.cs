@@ -438,7 +438,7 @@ namespace DRAROTRO.HumanResources.SS2020
                     AgruparSubsidios = chkAgrupaSubsidios.Checked,
                     Operacao = operacao,
                     FiltrarAusencias = chkFiltrar.Enabled && chkFiltrar.Checked,
-                    FiltroAusencas = (from k in cmbFiltroAusencias.CheckedItems.OfType<DRAROTRO.HumanResources.SS2020.Entities.ParCodigoDescricao>() select k.Codigo).ToList(),
+                    FiltroAusencias = (from k in cmbFiltroAusencias.CheckedItems.OfType<DRAROTRO.HumanResources.SS2020.Entities.ParCodigoDescricao>() select k.Codigo).ToList(),
                     MostrarApenasComValorSujeito = chkMostraApenasComValorSujeito.Checked,
                     PPAPerAnteriores = chkPPAAcertosDRI.Enabled && chkPPAAcertosDRI.Checked
                 };

@@ -279,7 +279,7 @@ namespace DRAROTRO.HumanResources.SS2020.Tests
                 Dados = (c, q) => Tabela(colunas, linha("F1", 2021, 3, 0.5, 1000), linha("F2", 2020, 10, 0.7, 1000), linha("F3", 2020, 9, 0.6, 900))
             };
 
-            var linhas = motor.GetLinhasApoioRetorma(new GetLinhasApoioRetomaParameters
+            var linhas = motor.GetLinhasApoioRetoma(new GetLinhasApoioRetomaParameters
             {
                 Companies = Empresas, Ausencias = new[] { "RET" }, Ano = 2021, Mes = 3, PercentagemQuebraFaturacao = PercentagemQuebraFaturacaoEnumeration.IgualOuSuperior75
             }, Progresso, new CancelEventArgs(), out var avisos);

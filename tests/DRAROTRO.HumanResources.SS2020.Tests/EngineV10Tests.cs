@@ -97,7 +97,7 @@ namespace DRAROTRO.HumanResources.SS2020.Tests
         public void CreateMonthlyChangeRecusaAsRemuneracoesDosParametros(string remuneracao, bool recusa)
         {
             var context = ErpStandIn.Entra();
-            var parametros = new CreateMonthyChangesParameters
+            var parametros = new CreateMonthlyChangesParameters
             {
                 Linha = new Processamento { Empresa = "EMPRESA1", Funcionario = "F001", AnoRef = 2021, PeriodoRef = 2, ValorAtual = 100, NovoValor = 80 },
                 Remuneracao = remuneracao

@@ -10,7 +10,7 @@ namespace DRAROTRO.HumanResources.SS2020.Engines
 {
     public abstract partial class EngineBase
     {
-        public virtual List<LinhaProcApoioRetoma> GetLinhasApoioRetorma(GetLinhasApoioRetomaParameters parameters, ProgressChangedEventHandler progress, CancelEventArgs cancelArgs, out string avisos)
+        public virtual List<LinhaProcApoioRetoma> GetLinhasApoioRetoma(GetLinhasApoioRetomaParameters parameters, ProgressChangedEventHandler progress, CancelEventArgs cancelArgs, out string avisos)
         {
             Fraction frac = null;
             string result = string.Empty;

@@ -136,9 +136,9 @@ WHERE M.TipoTabela = 1 AND M.Ano = {1} AND M.MesFiscal = {2}";
 
                 if (parameters.FiltrarAusencias)
                 {
-                    query += $"\n AND EXISTS(SELECT * FROM MovimentosFuncionarios F WHERE F.Funcionario = M.Funcionario \n AND F.AnoReferencia = M.AnoReferencia AND F.MesFiscalReferencia = M.MesFiscalReferencia AND F.Origem = 11 AND F.Ausencia IN ('{JoinSqlList(parameters.FiltroAusencas)}') ) ";
+                    query += $"\n AND EXISTS(SELECT * FROM MovimentosFuncionarios F WHERE F.Funcionario = M.Funcionario \n AND F.AnoReferencia = M.AnoReferencia AND F.MesFiscalReferencia = M.MesFiscalReferencia AND F.Origem = 11 AND F.Ausencia IN ('{JoinSqlList(parameters.FiltroAusencias)}') ) ";
                     if (parameters.Operacao == TipoOperacaoIsentar.Manter)
-                        query += $"\n AND NOT EXISTS(SELECT * FROM ComplementosBaixaRem CBR WHERE CBR.Remuneracao = M.CodMov AND CBR.Ausencia IN ('{JoinSqlList(parameters.FiltroAusencas)}'))";
+                        query += $"\n AND NOT EXISTS(SELECT * FROM ComplementosBaixaRem CBR WHERE CBR.Remuneracao = M.CodMov AND CBR.Ausencia IN ('{JoinSqlList(parameters.FiltroAusencias)}'))";
                 }
 
                 if (parameters.MostrarApenasComValorSujeito)

@@ -96,7 +96,7 @@ namespace DRAROTRO.HumanResources.SS2020.Engines
 
         public abstract void CreateAbsenceForEmployee(CreateAbsencesParameters parameters);
 
-        public abstract void CreateMonthlyChange(Company company, CreateMonthyChangesParameters parameters);
+        public abstract void CreateMonthlyChange(Company company, CreateMonthlyChangesParameters parameters);
 
         public abstract bool GerarDrEmpresa(LinhaGerarDR parameters, int Ano, int Mes, bool appendToFile, string folderOrFileName, out string avisos);
         

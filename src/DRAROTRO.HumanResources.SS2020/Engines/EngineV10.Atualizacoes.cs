@@ -187,7 +187,7 @@ namespace DRAROTRO.HumanResources.SS2020.Engines {
             motor.DSO.ExecuteSQL(query);
         }
 
-        public override void CreateMonthlyChange(Company company, CreateMonthyChangesParameters parameters) {
+        public override void CreateMonthlyChange(Company company, CreateMonthlyChangesParameters parameters) {
             string remuneracao = parameters.Remuneracao;
             ErpBS motor = MotorLE(company.Codigo);
             RhpBEParametros parametros = motor.RecursosHumanos.Params;

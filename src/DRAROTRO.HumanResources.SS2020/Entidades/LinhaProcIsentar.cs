@@ -139,7 +139,7 @@ namespace DRAROTRO.HumanResources.SS2020.Entities
         public bool AgruparSubsidios { get; set; }
         public TipoOperacaoIsentar Operacao { get; set; }
         public bool FiltrarAusencias { get; set; }
-        public IEnumerable<string> FiltroAusencas { get; set; }
+        public IEnumerable<string> FiltroAusencias { get; set; }
         public bool MostrarApenasComValorSujeito { get; set; }
         public bool PPAPerAnteriores { get; set; }
     }

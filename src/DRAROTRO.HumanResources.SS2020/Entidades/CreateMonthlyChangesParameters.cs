@@ -1,6 +1,6 @@
 namespace DRAROTRO.HumanResources.SS2020.Entities
 {
-    public class CreateMonthyChangesParameters
+    public class CreateMonthlyChangesParameters
     {
         public ILinhaProcessamento Linha { get; set; }
         public string Remuneracao { get; set; }
