@@ -15,7 +15,7 @@ namespace DRAROTRO.HumanResources.SS2020
         private Context _context;
         private IList<LinhaProcApoioRetoma> dados;
 
-        #region Contructor
+        #region Constructor
         public ExecuteApoioRetoma()
         {
             InitializeComponent();
