@@ -74,7 +74,7 @@ namespace DRAROTRO.HumanResources.SS2020
             double ajustado = Valor * fator + 0.5;
             Valor = Math.Floor(ajustado) * inverso;
             double parteInteira = Math.Floor(ajustado);
-            if (ajustado - parteInteira > (double)0.999)
+            if (ajustado - parteInteira > 0.999)
                 Valor = (Math.Floor(ajustado) + 1) * inverso;
   
             return (double)(decimal)(sinal * Valor);

@@ -100,7 +100,7 @@ namespace DRAROTRO.HumanResources.SS2020.Engines
             try
             {
                 Trace.TraceInformation("A aceder à plataforma...");
-                StdBETipos.EnumTipoPlataforma tipoPlataforma = (StdBETipos.EnumTipoPlataforma)Enums.ToIntPlatFormType(Line);
+                StdBETipos.EnumTipoPlataforma tipoPlataforma = (StdBETipos.EnumTipoPlataforma)Enums.ToIntPlatformType(Line);
                 Plataforma.AbrePlataforma(tipoPlataforma, AplInf);
 
                 if (!Plataforma.Inicializada)
@@ -314,7 +314,7 @@ ORDER BY L.Lista, LC.Cliente", company.DBName.Replace("]", "]]")));
             else
                 Motor = new ErpBS();
 
-            Motor.AbreEmpresaTrabalho((StdBETipos.EnumTipoPlataforma)Enums.ToIntPlatFormType(Line), empresa, UserName, Password, null, Instance, true);
+            Motor.AbreEmpresaTrabalho((StdBETipos.EnumTipoPlataforma)Enums.ToIntPlatformType(Line), empresa, UserName, Password, null, Instance, true);
 
             return Motor;
         }

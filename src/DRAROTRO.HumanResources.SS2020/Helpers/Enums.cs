@@ -12,7 +12,7 @@ namespace DRAROTRO.HumanResources.SS2020.Helpers
             lpPublic = 5
         }
 
-        public static int ToIntPlatFormType(this LinhaProdutos linha)
+        public static int ToIntPlatformType(this LinhaProdutos linha)
         {
           if (linha == LinhaProdutos.lpPublic)
             return 0;

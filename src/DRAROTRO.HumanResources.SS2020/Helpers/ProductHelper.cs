@@ -11,9 +11,7 @@ namespace DRAROTRO.HumanResources.SS2020.Helpers
     {
         public static IEnumerable<DtoProduct> GetProducts() 
         {
-            var _types = Assembly.GetExecutingAssembly().GetTypes();
-
-            foreach (var _type in _types) {
+            foreach (var _type in Assembly.GetExecutingAssembly().GetTypes()) {
                 if (_type.IsSubclassOf(typeof(EngineBase))) {
                     var _getVersions = _type.GetMethod("GetSupportedProducts", BindingFlags.Static | BindingFlags.Public);
 

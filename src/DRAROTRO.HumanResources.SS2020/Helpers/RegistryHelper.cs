@@ -59,8 +59,7 @@ namespace DRAROTRO.HumanResources.SS2020.Helpers
         }
         else {
             var _key = DrarotroInstanceKey(erpVersion, linha, instancia)?.OpenSubKey("ADM"); // sempre procura a ADM
-            var _install = _key?.GetValue("PERCURSOAPL");
-            return _install?.ToString();
+            return _key?.GetValue("PERCURSOAPL")?.ToString();
         }
     }
 
@@ -183,8 +182,8 @@ namespace DRAROTRO.HumanResources.SS2020.Helpers
             else if (a.Name.StartsWith("DevExpress")) {
                 Match dx = Regex.Match(a.Name, @"v[0-9][0-9]\.[0-9]");
                 if (dx.Success) {
-                    var regex = a.Name.Replace(dx.Value, "v??.?") + ".dll";
-                    dllToLoad = Directory.GetFiles(installPath, regex)
+                    var searchPattern = a.Name.Replace(dx.Value, "v??.?") + ".dll";
+                    dllToLoad = Directory.GetFiles(installPath, searchPattern)
                                         .OrderByDescending(f => f)
                                         .FirstOrDefault();
 
@@ -222,7 +221,7 @@ namespace DRAROTRO.HumanResources.SS2020.Helpers
     }
 
 
-    private static void AcessRuntimeConfig(string percursoDRAROTRO, 
+    private static void AccessRuntimeConfig(string percursoDRAROTRO, 
                                             RuntimeConfiguration.EnumPlatformType platformType)
     {
         RuntimeConfiguration.ConfigurationFolder = percursoDRAROTRO;
